@@ -1,0 +1,8 @@
+namespace ELBEREN.CoreStorage
+{
+    public interface IProgress
+    {
+        int Progress { get; set; }
+        bool Abort { get; }
+    }
+}

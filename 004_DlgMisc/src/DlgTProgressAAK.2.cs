@@ -1,0 +1,7 @@
+using System.Windows;
+using Fendavel.MSystemHlp;
+using MVShared.MView.Helper;
+
+namespace DlgMisc
+{
+}

@@ -1,0 +1,23 @@
+using System;
+using Fendavel.CommonUtils;
+
+namespace Fendavel.Transferrate
+{
+    //delegate
+    public delegate void BwInfoHandler(double upload, double download);
+    /// <summary>
+    /// Receives exceptions thrown by a subscriber's own handler or normalizers.
+    /// </summary>
+    public delegate void ErrorDelegate(Exception e);
+    /// <summary>
+    /// Maps a rate in bytes per second to the unit the subscriber displays.
+    /// </summary>
+    public delegate double Normalizer(double value);
+
+    public interface IRegisterForTransferRate
+    {
+        void RegisterWithSource(BwInfoHandler handler, ITrace tracer, ErrorDelegate onError, string Name);
+        void RegisterWithSource(BwInfoHandler handler, ITrace tracer, Normalizer uploadNormalizer, Normalizer downloadNormalizer, ErrorDelegate onError, string Name);
+        bool UnregisterFromSource(BwInfoHandler handler);
+    }
+}

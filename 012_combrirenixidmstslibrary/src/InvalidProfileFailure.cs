@@ -1,0 +1,13 @@
+namespace com.brirenix.idm.sts.library
+{
+	
+	/// <summary>
+	/// Thrown when a requested profile is not listed in the test configuration.
+	/// </summary>
+	public class InvalidProfileFailure : STSException
+	{
+		public InvalidProfileFailure():base()
+		{
+		}
+	}
+}
