@@ -229,7 +229,7 @@ namespace ELBEREN.CoreStorage
                 return false;
             }
 
-            if (element1.Value != element2.Value)
+            if (element1.InnerText != element2.InnerText)
             {
                 return false;
             }
@@ -597,17 +597,17 @@ namespace ELBEREN.CoreStorage
                 int l = ELBERENEnvironment.ProgramDataPath.Length;
                 fn = filename.Substring(l, filename.Length - l);
             }
-            else if (filename.StartsWith(ELBERENEnvironment.UserPath, StringComparison.CurrentCultureIgnoreCase))
-            {
-                scope = "User";
-                int l = ELBERENEnvironment.UserPath.Length;
-                fn = filename.Substring(l, filename.Length - l);
-            }
             else if (filename.StartsWith(ELBERENEnvironment.TempDataPath, StringComparison.CurrentCultureIgnoreCase))
             {
                 scope = "User";
                 isTemp = true;
                 int l = ELBERENEnvironment.TempDataPath.Length;
+                fn = filename.Substring(l, filename.Length - l);
+            }
+            else if (filename.StartsWith(ELBERENEnvironment.UserPath, StringComparison.CurrentCultureIgnoreCase))
+            {
+                scope = "User";
+                int l = ELBERENEnvironment.UserPath.Length;
                 fn = filename.Substring(l, filename.Length - l);
             }
             else if (filename.StartsWith(ELBERENEnvironment.RootPath, StringComparison.CurrentCultureIgnoreCase))
@@ -640,21 +640,20 @@ namespace ELBEREN.CoreStorage
             {
                 string[] path = fn.Split(trimmer, StringSplitOptions.RemoveEmptyEntries);
                 int length = 0;
-                bool inside = false;
                 foreach (XmlNode dir in dirList)
                 {
-                    string[] pathinside = dir.Attributes["Path"].Value.Split(trimmer);
-                    for (int i = 0; i < path.Length && !inside; i++)
+                    bool inside = false;
+                    string[] pathinside = dir.Attributes["Path"].Value.Split(trimmer, StringSplitOptions.RemoveEmptyEntries);
+                    for (int i = 0; i < path.Length - 1 && !inside; i++)
                     {
                         int i2 = 0;
                         if (path[i].Equals(pathinside[i2], StringComparison.CurrentCultureIgnoreCase))
                         {
                             i2++;
                             inside = true;
-                            for (int i1 = i + 1; i1 < pathinside.Length; i1++)
+                            for (int i1 = i + 1; i2 < pathinside.Length; i1++, i2++)
                             {
-                                inside = true;
-                                if (!path[i1].Equals(pathinside[i2], StringComparison.CurrentCultureIgnoreCase))
+                                if (i1 >= path.Length - 1 || !path[i1].Equals(pathinside[i2], StringComparison.CurrentCultureIgnoreCase))
                                 {
                                     inside = false;
                                     break;
@@ -991,7 +990,7 @@ namespace ELBEREN.CoreStorage
             catch (Exception ex)
             {
                 Debugout("GetDefaultConfiguration Exception to AppEx ex:" + ex.Message);
-                throw new ApplicationException(string.Format("Fehler beim Lesen der Standardkonfiguration '{0}'.", ex, name));
+                throw new ApplicationException(string.Format("Fehler beim Lesen der Standardkonfiguration '{0}'.", name), ex);
             }
         }
         #endregion
@@ -1094,7 +1093,7 @@ namespace ELBEREN.CoreStorage
             catch (Exception ex)
             {
                 Debugout("WriteConfiguration Exception to AppEx ex:" + ex.Message);
-                throw new ApplicationException(string.Format("Fehler beim Schreiben der Konfiguration '{0}'.", ex, name));
+                throw new ApplicationException(string.Format("Fehler beim Schreiben der Konfiguration '{0}'.", name), ex);
             }
         }
         #endregion
@@ -1157,7 +1156,7 @@ namespace ELBEREN.CoreStorage
             catch (Exception ex)
             {
                 Debugout("WriteUserConfiguration Exception to AppEx ex:" + ex.Message);
-                throw new ApplicationException(string.Format("Fehler beim Schreiben der Konfiguration '{0}'.", ex, name));
+                throw new ApplicationException(string.Format("Fehler beim Schreiben der Konfiguration '{0}'.", name), ex);
             }
         }
         #endregion
@@ -1223,7 +1222,7 @@ namespace ELBEREN.CoreStorage
             catch (Exception ex)
             {
                 Debugout("WriteUser2Configuration Exception to AppEx ex:" + ex.Message);
-                throw new ApplicationException(string.Format("Fehler beim Schreiben der User2 Konfiguration '{0}' '{1}'.", ex, name, rootname));
+                throw new ApplicationException(string.Format("Fehler beim Schreiben der User2 Konfiguration '{0}' '{1}'.", name, rootname), ex);
             }
         }
         #endregion
@@ -1288,7 +1287,7 @@ namespace ELBEREN.CoreStorage
             catch (Exception ex)
             {
                 Debugout("WriteUser2Datas Exception to AppEx ex:" + ex.Message);
-                throw new ApplicationException(string.Format("Fehler beim Schreiben der User2 Konfiguration '{0}' '{1}'.", ex, name, rootname));
+                throw new ApplicationException(string.Format("Fehler beim Schreiben der User2 Konfiguration '{0}' '{1}'.", name, rootname), ex);
             }
         }
         #endregion
@@ -1328,7 +1327,7 @@ namespace ELBEREN.CoreStorage
             catch (Exception ex)
             {
                 Debugout("WriteDocument Exception to AppEx ex:" + ex.Message);
-                throw new ApplicationException(string.Format("Dokument '{0}' in '{1}' konnte nicht geschrieben werden.", ex, fileName, location.ToString()));
+                throw new ApplicationException(string.Format("Dokument '{0}' in '{1}' konnte nicht geschrieben werden.", fileName, location.ToString()), ex);
             }
         }
         #endregion
@@ -1417,7 +1416,7 @@ namespace ELBEREN.CoreStorage
             catch (Exception ex)
             {
                 Debugout("GetElement Exception to AppEx ex:" + ex.Message);
-                throw new ApplicationException(string.Format("Fehler beim Lesen des Konfigurationselements '{0}:{1}.{2}'.", ex, name, section, id));
+                throw new ApplicationException(string.Format("Fehler beim Lesen des Konfigurationselements '{0}:{1}.{2}'.", name, section, id), ex);
             }
         }
         #endregion
@@ -1435,7 +1434,7 @@ namespace ELBEREN.CoreStorage
             catch (Exception ex)
             {
                 Debugout("GetValue Exception to AppEx ex:" + ex.Message);
-                throw new ApplicationException(string.Format("Fehler beim Lesen des Konfigurationselements '{0}:{1}.{2}'.", ex, name, section, id));
+                throw new ApplicationException(string.Format("Fehler beim Lesen des Konfigurationselements '{0}:{1}.{2}'.", name, section, id), ex);
             }
         }
         #endregion
@@ -1485,7 +1484,7 @@ namespace ELBEREN.CoreStorage
             catch (Exception ex)
             {
                 Debugout("SetValue Exception to AppEx ex:" + ex.Message);
-                throw new ApplicationException(string.Format("Fehler beim Setzen des Konfigurationswertes '{0}:{1}.{2}'.", ex, name, section, id));
+                throw new ApplicationException(string.Format("Fehler beim Setzen des Konfigurationswertes '{0}:{1}.{2}'.", name, section, id), ex);
             }
 
         }
@@ -1836,7 +1835,7 @@ namespace ELBEREN.CoreStorage
             catch (Exception ex)
             {
                 Debugout("MapPath Exception to AppEx ex:" + ex.Message);
-                throw new ApplicationException(string.Format("Fehler beim Mappen der Pfade '{0}' und '{1}'.", ex, rootpath, path));
+                throw new ApplicationException(string.Format("Fehler beim Mappen der Pfade '{0}' und '{1}'.", rootpath, path), ex);
             }
         }
         #endregion
@@ -1874,17 +1873,17 @@ namespace ELBEREN.CoreStorage
             catch (ELBERENWrongKeyException ex)
             {
                 Debugout("ReadDocument Exception to AppEx ex:" + ex.Message);
-                throw new Exception(string.Format("Die Datei '{0}' kann nicht entschlüsselt werden.", ex, fileName));
+                throw new Exception(string.Format("Die Datei '{0}' kann nicht entschlüsselt werden.", fileName), ex);
             }
             catch (ELBERENFileHeaderBrokenException ex)
             {
                 Debugout("ReadDocument Exception to AppEx ex:" + ex.Message);
-                throw new Exception(string.Format("Die Datei '{0}' ist beschädigt und kann nicht geöffnet werden.", ex, fileName));
+                throw new Exception(string.Format("Die Datei '{0}' ist beschädigt und kann nicht geöffnet werden.", fileName), ex);
             }
             catch (Exception ex)
             {
                 Debugout("ReadDocument Exception to AppEx ex:" + ex.Message);
-                throw new ApplicationException(string.Format("Dokument '{0}' nicht gefunden oder ungenügende Zugriffsrechte.", ex, fileName));
+                throw new ApplicationException(string.Format("Dokument '{0}' nicht gefunden oder ungenügende Zugriffsrechte.", fileName), ex);
             }
         }
         #endregion

@@ -267,7 +267,7 @@ namespace ELBEREN.CoreStorage
                 retStream.Write(bsize, 0, bsize.Length);
 
                 RijndaelManaged rija = null;
-                if ((Encryption & (ELBERENStorageEncryption.None | ELBERENStorageEncryption.GZip)) == 0)
+                if ((Encryption & ELBERENStorageEncryption.None) == 0)
                 {
                     rija = new RijndaelManaged();
                     rija.Key = bkey;
@@ -329,7 +329,7 @@ namespace ELBEREN.CoreStorage
 
                 RijndaelManaged rija = null;
 
-                if ((Encryption & (ELBERENStorageEncryption.None | ELBERENStorageEncryption.GZip)) == 0)
+                if ((Encryption & ELBERENStorageEncryption.None) == 0)
                 {
 
                     byte[] bl = new byte[8];

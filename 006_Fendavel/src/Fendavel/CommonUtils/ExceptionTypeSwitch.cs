@@ -17,8 +17,7 @@ namespace Fendavel.CommonUtils
         public static void Do(Exception source, 
                                                 params ExceptionInfo[] exceptionCases)
         {
-            // The params array is passed as a single object here, so only a null array is
-            // rejected; null entries fail later with NullReferenceException.
+            // The array binds as the params array itself, so each case entry is checked.
             ParameterTester.TestObjectArgumentsOnNull(exceptionCases);
 
             // Source is dereferenced without a check, so a null exception throws here.

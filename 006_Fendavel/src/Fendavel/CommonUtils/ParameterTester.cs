@@ -68,7 +68,7 @@ namespace Fendavel.CommonUtils
         {
             // Passing a single array here binds it as the whole params array, so its elements are
             // checked, not the array reference.
-            TestObjectArgumentsOnNull(args, _tracer.Writeline);
+            TestObjectArgumentsOnNull(_tracer.Writeline, args);
         }
 
         /// <summary>
