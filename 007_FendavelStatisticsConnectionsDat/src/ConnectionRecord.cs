@@ -131,6 +131,7 @@ namespace Fendavel.Statistics.ConnectionsDatabase
             // end of 350 gives 250.
             Duration = EndTime - StartTime;
             WideConnectionType = connection.GetWideAreaConnectionType(); // update because test may done on wlan connect
+            LocalConnectionType = connection.GetLocalAreaConnectionType();
             // Byte counts are taken from the interface statistics as they are, not added to the
             // stored values.
             UploadedVolumeInBytes = connection.GetNetworkInterfaceStatistics().GetSentBytes();

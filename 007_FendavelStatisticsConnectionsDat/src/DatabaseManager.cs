@@ -283,23 +283,24 @@ namespace Fendavel.Statistics.ConnectionsDatabase
 
             if (kabelgebunden)
             {
-                // the expression should look like this: param => param.WideConnectionType == WideAreaNetworkType.Ethernet
-                OrOnExpression(ref expression, GenerateEqualExpressionOnConnectionRecord("WideConnectionType", WideAreaNetworkType.Ethernet, param));
+                // param => param.LocalConnectionType == LocalAreaNetworkType.LAN && param.WideConnectionType == WideAreaNetworkType.Undefined
+                OrOnExpression(ref expression, Expression.AndAlso(GenerateEqualExpressionOnConnectionRecord("LocalConnectionType", LocalAreaNetworkType.LAN, param),
+                                                                    GenerateEqualExpressionOnConnectionRecord("WideConnectionType", WideAreaNetworkType.Undefined, param)));
             }
             if (funknetzwerk)
             {
-                // param => param.LocalConnectionType == LocalAreaNetworkType.WLAN && param.WideConnectionType == WideAreaNetworkType.Unknown
+                // param => param.LocalConnectionType == LocalAreaNetworkType.WLAN && param.WideConnectionType == WideAreaNetworkType.Undefined
                 OrOnExpression(ref expression, Expression.AndAlso(GenerateEqualExpressionOnConnectionRecord("LocalConnectionType", LocalAreaNetworkType.WLAN, param),
-                                                                    GenerateEqualExpressionOnConnectionRecord("WideConnectionType", WideAreaNetworkType.Unknown, param)));
+                                                                    GenerateEqualExpressionOnConnectionRecord("WideConnectionType", WideAreaNetworkType.Undefined, param)));
             }
             if (isdn)
             {
-                // param => param.WideConnectionType == ISDN
-                OrOnExpression(ref expression, GenerateEqualExpressionOnConnectionRecord("WideConnectionType", WideAreaNetworkType.ISDN, param));
+                // param => param.WideConnectionType == ISDN_Analog
+                OrOnExpression(ref expression, GenerateEqualExpressionOnConnectionRecord("WideConnectionType", WideAreaNetworkType.ISDN_Analog, param));
             }
             if (hotspot)
             {
-                OrOnExpression(ref expression, GenerateEqualExpressionOnConnectionRecord("WideConnectionType", WideAreaNetworkType.Hotspot, param));
+                OrOnExpression(ref expression, GenerateEqualExpressionOnConnectionRecord("WideConnectionType", WideAreaNetworkType.HOTSPOT, param));
             }
 
             MethodCallExpression whereExpression = Expression.Call(typeof(Queryable), "Where", new Type[] { typeof(ConnectionRecord) }, records.AsQueryable().Expression, Expression.Lambda<Func<ConnectionRecord, bool>>(expression, param));
