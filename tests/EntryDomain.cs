@@ -6,7 +6,7 @@ namespace TAHM.Tests
     /// <summary>
     /// Runs a test body in an application domain whose entry assembly is this unsigned test program, as the
     /// program's own start would be; the storage core's assembly check applies there as it does at the start.
-    /// Each run gets its own user data folder.
+    /// Each run gets its own user data folder unless it names one.
     /// </summary>
     public static class EntryDomain
     {
@@ -15,10 +15,9 @@ namespace TAHM.Tests
             return 0;
         }
 
-        public static void Run(CrossAppDomainDelegate body)
+        public static void Run(CrossAppDomainDelegate body, string home = null)
         {
-            string home = Path.Combine(Path.GetTempPath(), "tahm-tests", Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", home ?? Path.Combine(Path.GetTempPath(), "tahm-tests", Guid.NewGuid().ToString("N")));
             AppDomain domain = AppDomain.CreateDomain("entry", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {

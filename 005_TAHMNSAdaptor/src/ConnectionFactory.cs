@@ -9,7 +9,6 @@ using Fendavel.CommonUtils;
 using Fendavel.Transferrate;
 using Fendavel.MInfraIS2.Info;
 using Fendavel.MSystemHlp.Ras;
-using MCommon;
 using MVShared.Model;
 
 
@@ -84,7 +83,7 @@ public class ConnectionFactory : IConnectionFactory
                     case ConnectionType.BDA_TYPE_RAS:
                         retVal = ConnectionAdapter.Create(_tFactory,
                                                           GetWideForRAS(FindRASEntryForCMIOB(cmiob)),
-                                                          LocalAreaNetworkType.None,
+                                                          LocalAreaNetworkType.Undefined,
                                                           NetworkStatisticsAdaptor.Create(FindRASNetworkInterfaceForCMIOB(cmiob), _tracer),
                                                           cmiob.eConnectionTypeSNrOrBSSIDOrMACOrRuidHash,
                                                           "0.0.0.0",
@@ -94,7 +93,7 @@ public class ConnectionFactory : IConnectionFactory
 
                     case ConnectionType.BDA_TYPE_WLAN:
                         retVal = ConnectionAdapter.Create(_tFactory,
-                                                          IsHotspotConnection(cmiob) ? WideAreaNetworkType.Hotspot : WideAreaNetworkType.Unknown,
+                                                          IsHotspotConnection(cmiob) ? WideAreaNetworkType.HOTSPOT : WideAreaNetworkType.Undefined,
                                                           LocalAreaNetworkType.WLAN,
                                                           NetworkStatisticsAdaptor.Create(FindLANWLANInterfaceForCMIOB(cmiob), _tracer),
                                                           cmiob.eConnectionTypeSNrOrBSSIDOrMACOrRuidHash,
@@ -105,7 +104,7 @@ public class ConnectionFactory : IConnectionFactory
 
                     case ConnectionType.BDA_TYPE_LAN:
                         retVal = ConnectionAdapter.Create(_tFactory,
-                                                          WideAreaNetworkType.Unknown,
+                                                          WideAreaNetworkType.Undefined,
                                                           LocalAreaNetworkType.LAN,
                                                           NetworkStatisticsAdaptor.Create(FindLANWLANInterfaceForCMIOB(cmiob), _tracer),
                                                           cmiob.eConnectionTypeSNrOrBSSIDOrMACOrRuidHash,
@@ -154,17 +153,17 @@ public class ConnectionFactory : IConnectionFactory
                           router.Modelname, router.LocalIPAddr, router.RouterType, router.WANAccessMode);
 
         // Access mode strings are compared exactly; any other value, including a different casing,
-        // maps to Unknown.
+        // maps to Undefined.
         switch (router.WANAccessMode)
         {
             case "Mobile":
                 return WideAreaNetworkType.Mobile;
             case "POTS":
-                return WideAreaNetworkType.POTS;
+                return WideAreaNetworkType.ISDN_Analog;
             case "DSL":
                 return WideAreaNetworkType.DSL;
             default:
-                return WideAreaNetworkType.Unknown;
+                return WideAreaNetworkType.Undefined;
         }
     }
 
@@ -173,9 +172,9 @@ public class ConnectionFactory : IConnectionFactory
         switch (cmiob.eConnectionType)
         {
             case ConnectionType.BDA_TYPE_LAN:
-                return LocalAreaNetworkType.WLAN;
-            case ConnectionType.BDA_TYPE_WLAN:
                 return LocalAreaNetworkType.LAN;
+            case ConnectionType.BDA_TYPE_WLAN:
+                return LocalAreaNetworkType.WLAN;
             default:
                 throw new ApplicationException("Could determine local connection type for cmiob.");
         }
@@ -219,11 +218,11 @@ public class ConnectionFactory : IConnectionFactory
         switch (entry.dwType)
         {
             case RasEntryTypes.Phone:
-                return WideAreaNetworkType.POTS;
+                return WideAreaNetworkType.ISDN_Analog;
             case RasEntryTypes.Broadband:
                 return WideAreaNetworkType.DSL;
             default:
-                return WideAreaNetworkType.Unknown;
+                return WideAreaNetworkType.Undefined;
         }
     }
 

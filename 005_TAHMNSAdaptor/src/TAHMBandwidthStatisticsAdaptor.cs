@@ -4,7 +4,6 @@ using Fendavel.Transferrate;
 using Fendavel.CommonUtils;
 using System.Net.NetworkInformation;
 using Fendavel.MInfraIS2.Info;
-using MCommon;
 
 namespace TAHMNS.Adaptor
 {

@@ -6,7 +6,6 @@ using System.Timers;
 using Fendavel.CommonUtils;
 using Fendavel.Statistics.ConnectionsDatabase;
 using MVShared.Model;
-using MCommon;
 using Fendavel.MInfraIS2.Info;
 using System.Threading;
 using System.Net.NetworkInformation;

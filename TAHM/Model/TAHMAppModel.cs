@@ -1,0 +1,102 @@
+using System;
+using System.Linq;
+using System.Windows.Threading;
+using Fendavel.CommonUtils;
+using Fendavel.MInfraIS2.Info;
+using MVShared.Model;
+
+namespace TAHM.Model
+{
+    /// <summary>
+    /// The program's model: holds the client classes of the connection-information service and answers the
+    /// online state, the default connection and the WAN address from the WAN object they hold.
+    /// </summary>
+    public class TAHMAppModel : ITAHMAppModelMain
+    {
+        #region Members
+
+        private readonly MInfraISClientInfoMain _clientInfoMain = new MInfraISClientInfoMain();
+        private readonly MInfraISClientInfoCBImpl _clientInfoCB = new MInfraISClientInfoCBImpl();
+        private readonly Dispatcher _dispatcher;
+        private readonly ITrace _tracer;
+
+        public int ExitCode { get; private set; }
+
+        #endregion
+
+        #region Constructors
+
+        /// <summary>
+        /// Takes the current thread's dispatcher as the one the program runs on.
+        /// </summary>
+        private TAHMAppModel(ITraceFactory tFactory)
+        {
+            ParameterTester.TestObjectArgumentsOnNull(tFactory);
+            _tracer = tFactory.GetDebugTracer();
+            _dispatcher = Dispatcher.CurrentDispatcher;
+        }
+
+        public static TAHMAppModel Create(ITraceFactory tFactory)
+        {
+            return new TAHMAppModel(tFactory);
+        }
+
+        #endregion
+
+        #region ITAHMAppModelMain
+
+        public MInfraISClientInfoMain GetMInfraISClientInfoMain()
+        {
+            return _clientInfoMain;
+        }
+
+        public MInfraISClientInfoCBImpl GetMInfraISClientInfoCBImpl()
+        {
+            return _clientInfoCB;
+        }
+
+        public bool? IsINetAvailable()
+        {
+            CMIOB_Connection wan = GetWANObject();
+            return wan == null ? (bool?)null : wan.bHttpINetAvailable && wan.ReliableINetAvailable;
+        }
+
+        public CMIOB_Connection GetDefaultInetConnection()
+        {
+            CMIOB_Connection wan = GetWANObject();
+            if (IsINetAvailable() != true || wan.WANConnData == null)
+            {
+                return null;
+            }
+            return _clientInfoMain.GetConnectionObjects().FirstOrDefault(c => c.eConnectionType != ConnectionType.BDA_TYPE_WAN
+                && c.eConnectionTypeSNrOrBSSIDOrMACOrRuidHash == wan.WANConnData.GetHttpConnectionRef());
+        }
+
+        public string GetCurrentWANIPAddress()
+        {
+            CMIOB_Connection wan = GetWANObject();
+            return IsINetAvailable() == true && wan.WANConnData != null ? wan.WANConnData.WANIPAddress : null;
+        }
+
+        /// <summary>
+        /// Ends the dispatcher loop of the program's thread; the start returns the exit code.
+        /// </summary>
+        public void ShutdownApp(int exitCode)
+        {
+            _tracer.Writeline("Shutdown with exit code {0}", exitCode);
+            ExitCode = exitCode;
+            _dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)(() => _dispatcher.InvokeShutdown()));
+        }
+
+        #endregion
+
+        #region Methods
+
+        private CMIOB_Connection GetWANObject()
+        {
+            return _clientInfoMain.GetConnectionObjects().FirstOrDefault(c => c.eConnectionType == ConnectionType.BDA_TYPE_WAN);
+        }
+
+        #endregion
+    }
+}

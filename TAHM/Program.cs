@@ -1,0 +1,51 @@
+using System;
+using System.Windows.Threading;
+using Fendavel.CommonUtils;
+using Fendavel.Statistics.ConnectionsDatabase;
+using MInfraISService;
+using MVShared.Model;
+using TAHM.Model;
+using TAHMNS.Adaptor;
+
+namespace TAHM
+{
+    /// <summary>
+    /// The program's start: creates the parts, joins them and runs the dispatcher loop of this thread until
+    /// the model's ShutdownApp ends it.
+    /// </summary>
+    public static class Program
+    {
+        [STAThread]
+        public static int Main(string[] args)
+        {
+            if (args.Length != 1)
+            {
+                Console.Error.WriteLine("usage: TAHM.exe CONNECTION-FILE");
+                return 2;
+            }
+
+            ITraceFactory tFactory = TraceFactory.Create((message, arguments) =>
+                Console.WriteLine(arguments == null || arguments.Length == 0 ? message : string.Format(message, arguments)));
+            ITrace tracer = tFactory.GetDebugTracer("Program::");
+
+            IConfiguration configuration = TAHMConfiguration.Create();
+            TAHMAppModel model = TAHMAppModel.Create(tFactory);
+
+            ISystem system = TAHMStatisticsSystemAdaptor.Create(configuration);
+            IStatisticsDatabase database = DatabaseManager.Create(tFactory, system.GetUserName(), system, ConnectionTable.Create(tFactory));
+            TAHMStatisticsAdaptor statistics = TAHMStatisticsAdaptor.Create(tFactory, database, ConnectionFactory.Create(tFactory, model), model);
+            model.GetMInfraISClientInfoCBImpl().InfoCMIOB_Connection_Changed += (s, e) => statistics.NewConnectionSignalled(e.Data);
+
+            tracer.Writeline("Start number {0}, statistics in {1}", configuration.NumberOfNetzmanagerStarts, system.GetDataBasePath());
+            ConnectionInformationService service = ConnectionInformationService.Start(args[0], model.GetMInfraISClientInfoMain(), model.GetMInfraISClientInfoCBImpl());
+
+            Dispatcher.Run();
+
+            service.Stop();
+            database.Dispose();
+            GC.KeepAlive(statistics);
+            tracer.Writeline("Ended with exit code {0}", model.ExitCode);
+            return model.ExitCode;
+        }
+    }
+}
