@@ -1,7 +1,11 @@
 using System;
 using System.Windows.Threading;
 using Fendavel.CommonUtils;
+using Fendavel.Deskband;
+using Fendavel.DeskbandUtilities;
+using Fendavel.MInfraIS2.Info;
 using Fendavel.Statistics.ConnectionsDatabase;
+using Fendavel.Transferrate;
 using MInfraISService;
 using MVShared.Model;
 using TAHM.Model;
@@ -34,7 +38,28 @@ namespace TAHM
             ISystem system = TAHMStatisticsSystemAdaptor.Create(configuration);
             IStatisticsDatabase database = DatabaseManager.Create(tFactory, system.GetUserName(), system, ConnectionTable.Create(tFactory));
             TAHMStatisticsAdaptor statistics = TAHMStatisticsAdaptor.Create(tFactory, database, ConnectionFactory.Create(tFactory, model), model);
-            model.GetMInfraISClientInfoCBImpl().InfoCMIOB_Connection_Changed += (s, e) => statistics.NewConnectionSignalled(e.Data);
+
+            InformationSource rates = InformationSource.GetInstance(tFactory);
+            database.ConnectionChanged += (s, e) => rates.ConnectionChanged(e.newConnection);
+
+            DeskbandManager deskband = DeskbandManager.Create(tFactory, new DeskbandUtilitiesShell(), Commands.Create(tFactory, model, database), rates);
+            deskband.LoadDeskband();
+
+            bool? online = null;
+            model.GetMInfraISClientInfoCBImpl().InfoCMIOB_Connection_Changed += (s, e) =>
+            {
+                statistics.NewConnectionSignalled(e.Data);
+                if (e.Data.eConnectionType != ConnectionType.BDA_TYPE_WAN || online == (model.IsINetAvailable() == true))
+                {
+                    return;
+                }
+                online = model.IsINetAvailable() == true;
+                if (online == false)
+                {
+                    rates.NoConnection();
+                }
+                deskband.SignalStatus(online == true ? NMStati.Online : NMStati.Offline);
+            };
 
             tracer.Writeline("Start number {0}, statistics in {1}", configuration.NumberOfNetzmanagerStarts, system.GetDataBasePath());
             ConnectionInformationService service = ConnectionInformationService.Start(args[0], model.GetMInfraISClientInfoMain(), model.GetMInfraISClientInfoCBImpl());
@@ -42,6 +67,7 @@ namespace TAHM
             Dispatcher.Run();
 
             service.Stop();
+            deskband.Dispose();
             database.Dispose();
             GC.KeepAlive(statistics);
             tracer.Writeline("Ended with exit code {0}", model.ExitCode);
