@@ -7,6 +7,7 @@ using Fendavel.MInfraIS2.Info;
 using Fendavel.Statistics.ConnectionsDatabase;
 using Fendavel.Transferrate;
 using MInfraISService;
+using MWindowsFormsHlp.Systray;
 using MVShared.Model;
 using TAHM.Model;
 using TAHMNS.Adaptor;
@@ -42,8 +43,19 @@ namespace TAHM
             InformationSource rates = InformationSource.GetInstance(tFactory);
             database.ConnectionChanged += (s, e) => rates.ConnectionChanged(e.newConnection);
 
-            DeskbandManager deskband = DeskbandManager.Create(tFactory, new DeskbandUtilitiesShell(), Commands.Create(tFactory, model, database), rates);
+            Commands commands = Commands.Create(tFactory, model, database);
+            DeskbandManager deskband = DeskbandManager.Create(tFactory, new DeskbandUtilitiesShell(), commands, rates);
             deskband.LoadDeskband();
+
+            ELBERENNotifyIcon tray = new ELBERENNotifyIcon();
+            tray.ContextMenuOpenClicked += (s, e) => commands.OpenNM();
+            tray.MouseLeftDoubleClick += (s, e) => commands.OpenNM();
+            tray.ContextMenuSettingsClicked += (s, e) => tracer.Writeline("Settings: the settings window is not part of this program");
+            tray.ContextMenuStartWizAccClicked += (s, e) => commands.ShowErrorAssistant();
+            tray.ContextMenuNewConnectionClicked += (s, e) => commands.NewConnection();
+            tray.ContextMenuAboutBoxClicked += (s, e) => commands.ShowInfo();
+            tray.ContextMenuExitClicked += (s, e) => commands.CloseNM();
+            tray.InitializeContextMenu();
 
             bool? online = null;
             model.GetMInfraISClientInfoCBImpl().InfoCMIOB_Connection_Changed += (s, e) =>
@@ -54,9 +66,14 @@ namespace TAHM
                     return;
                 }
                 online = model.IsINetAvailable() == true;
-                if (online == false)
+                if (online == true)
+                {
+                    tray.ShowAmpelGruenIcon();
+                }
+                else
                 {
                     rates.NoConnection();
+                    tray.ShowAmpelRedIcon();
                 }
                 deskband.SignalStatus(online == true ? NMStati.Online : NMStati.Offline);
             };
@@ -68,6 +85,7 @@ namespace TAHM
 
             service.Stop();
             deskband.Dispose();
+            tray.Dispose();
             database.Dispose();
             GC.KeepAlive(statistics);
             tracer.Writeline("Ended with exit code {0}", model.ExitCode);

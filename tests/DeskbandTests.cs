@@ -94,7 +94,7 @@ namespace TAHM.Tests
         }
 
         [Fact]
-        public void TheProgramRecordsASessionShowsItAndEndsOnCloseNM()
+        public void TheProgramRecordsASessionShowsTheLightAndEndsOnCloseNM()
         {
             string file = Path.GetTempFileName();
             File.WriteAllText(file, "ras key=test-lo name=lo entry=Phone\nwan via=test-lo\n");
@@ -120,6 +120,8 @@ namespace TAHM.Tests
                 Assert.True(program.WaitForExit(20000));
                 Assert.Equal(0, program.ExitCode);
                 Assert.True(seen("::Commands::Session lo (ISDN_Analog/Undefined)"));
+                Assert.Equal(new[] { "[tray] added: icon #FFFF00, tooltip \"\"", "[tray] icon #00FF00", "[tray] icon #FF0000", "[tray] deleted" },
+                    lines.FindAll(l => l.StartsWith("[tray]")));
             }
         }
     }

@@ -336,8 +336,8 @@ namespace MWindowsFormsHlp
             double heightPixels = maxScreenBottomPixels - minScreenTopPixels;
             double widthPixels = maxScreenRightPixels - minScreenLeftPixels;
 
-            topDip = minScreenTopPixels * (96.0 / dpiX);
-            leftDip = minScreenLeftPixels * (96.0 / dpiY);
+            topDip = minScreenTopPixels * (96.0 / dpiY);
+            leftDip = minScreenLeftPixels * (96.0 / dpiX);
             heightDip = heightPixels * (96.0f / dpiY);
             widthDip = widthPixels * (96.0 / dpiX);
         }
