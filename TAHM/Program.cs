@@ -8,6 +8,7 @@ using Fendavel.Statistics.ConnectionsDatabase;
 using Fendavel.Transferrate;
 using MInfraISService;
 using MWindowsFormsHlp.Systray;
+using NotificationSystem;
 using MVShared.Model;
 using TAHM.Model;
 using TAHMNS.Adaptor;
@@ -57,6 +58,10 @@ namespace TAHM
             tray.ContextMenuExitClicked += (s, e) => commands.CloseNM();
             tray.InitializeContextMenu();
 
+            INotificationQueueManager notifications = NotificationQueueManager.Create();
+            Balloons.Create(tFactory, tray, notifications);
+            notifications.StartPushNotificationGenerator(PushinfoData.Create(configuration, model), true);
+
             bool? online = null;
             model.GetMInfraISClientInfoCBImpl().InfoCMIOB_Connection_Changed += (s, e) =>
             {
@@ -66,9 +71,11 @@ namespace TAHM
                     return;
                 }
                 online = model.IsINetAvailable() == true;
+                notifications.SignalINetAvailabilityChange(online == true);
                 if (online == true)
                 {
                     tray.ShowAmpelGruenIcon();
+                    notifications.EnqueueNotification(new OnlineNotification { HeaderString = "Online", InfoString = "Die Internetverbindung steht." });
                 }
                 else
                 {
@@ -84,6 +91,8 @@ namespace TAHM
             Dispatcher.Run();
 
             service.Stop();
+            notifications.StopPushNotificationGenerator();
+            NotificationQueueManager.Destroy();
             deskband.Dispose();
             tray.Dispose();
             database.Dispose();

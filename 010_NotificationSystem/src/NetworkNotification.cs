@@ -1,4 +1,5 @@
 using System;
+using Fendavel.MSystemHlp.Container;
 
 namespace NotificationSystem
 {
@@ -86,4 +87,21 @@ namespace NotificationSystem
         /// <param name="shareName">share name</param>
         public ShareNotification(Guid CMIOBBaseGuid, string shareName) : base(NetworkNotificationType.Share, CMIOBBaseGuid, shareName) { }
     }
+}
+
+
+namespace NotificationSystem
+{
+    /// <summary>
+    /// Group key for network status notifications. Device is 0, Share 1, Printer 2.
+    /// </summary>
+    public enum NetworkNotificationType : uint
+    {
+        Device = 0,
+        Share,
+        Printer,
+    };
+
+    public delegate void NetworkNotificationChangedEventHandler(object sender, NetworkNotificationChangedEventArgs args);
+
 }
