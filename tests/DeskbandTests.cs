@@ -94,7 +94,7 @@ namespace TAHM.Tests
         }
 
         [Fact]
-        public void TheProgramRecordsASessionShowsTheLightAndEndsOnCloseNM()
+        public void TheProgramRecordsASessionShowsLightAndBalloonAndEndsOnCloseNM()
         {
             string file = Path.GetTempFileName();
             File.WriteAllText(file, "ras key=test-lo name=lo entry=Phone\nwan via=test-lo\n");
@@ -120,7 +120,8 @@ namespace TAHM.Tests
                 Assert.True(program.WaitForExit(20000));
                 Assert.Equal(0, program.ExitCode);
                 Assert.True(seen("::Commands::Session lo (ISDN_Analog/Undefined)"));
-                Assert.Equal(new[] { "[tray] added: icon #FFFF00, tooltip \"\"", "[tray] icon #00FF00", "[tray] icon #FF0000", "[tray] deleted" },
+                Assert.Equal(new[] { "[tray] added: icon #FFFF00, tooltip \"\"", "[tray] icon #00FF00", "[tray] balloon \"Online\": Die Internetverbindung steht. (10000 ms)",
+                                     "[tray] icon #FF0000", "[tray] deleted" },
                     lines.FindAll(l => l.StartsWith("[tray]")));
             }
         }
