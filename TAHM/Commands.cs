@@ -1,3 +1,6 @@
+using System;
+using System.Runtime.CompilerServices;
+using DlgMisc;
 using Fendavel.CommonUtils;
 using Fendavel.Deskband;
 using Fendavel.Statistics.ConnectionsDatabase;
@@ -57,9 +60,15 @@ namespace TAHM
             });
         }
 
+        /// <summary>
+        /// Checks the router's auto-configuration page behind a progress dialog.
+        /// </summary>
         public void ShowErrorAssistant()
         {
-            _tracer.Writeline("ShowErrorAssistant: the error assistant dialog is not in this build");
+            if (WindowsDialogs("ShowErrorAssistant"))
+            {
+                RunErrorAssistant();
+            }
         }
 
         public void NewConnection()
@@ -69,12 +78,44 @@ namespace TAHM
 
         public void ShowInfo()
         {
-            _tracer.Writeline("ShowInfo: the about dialog is not in this build");
+            if (WindowsDialogs("ShowInfo"))
+            {
+                ShowAbout();
+            }
         }
 
         public void CloseNM()
         {
             _model.ShutdownApp(0);
+        }
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// The dialogs are WPF windows, which Mono cannot show.
+        /// </summary>
+        private bool WindowsDialogs(string command)
+        {
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                _tracer.Writeline("{0}: its WPF dialog needs Windows", command);
+                return false;
+            }
+            return true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ShowAbout()
+        {
+            new DlgAbout().ShowDialog();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void RunErrorAssistant()
+        {
+            _tracer.Writeline("Router check: {0}", new DlgTProgressAAK().WaitShowDlgTProgresAAK(null));
         }
 
         #endregion

@@ -9,7 +9,6 @@ using System.Threading;
 using System.ComponentModel;
 using DlgMisc.Shared.MView;
 using Fendavel.MSystemHlp;
-using Fendavel.MSystemHlp.Exceptions;
 using Fendavel.MSystemHlp.Image;
 using MVShared.MView.Helper;
 using MVShared.Model;

@@ -7,8 +7,6 @@ using System.Windows.Controls;
 using System.ComponentModel;
 using System.Windows.Threading;
 using Fendavel.MSystemHlp;
-using Fendavel.MSystemHlp.Dialogs;
-using Fendavel.MSystemHlp.Exceptions;
 
 using MVShared.MView.Helper;
 using MVShared.Model;
@@ -35,7 +33,7 @@ namespace DlgMisc
             dlg.DialogText = "Ihr Router wird analysiert...";
             dlg.CancelAllowed = true;
             
-            var aakinfo = new DlgProgressSettings();
+            var aakinfo = new DlgTProgressSettings();
             aakinfo.StartIncValue = 0;
             aakinfo.EndIncValue = 100;
 

@@ -1,7 +1,0 @@
-using System.Windows;
-using Fendavel.MSystemHlp;
-using MVShared.MView.Helper;
-
-namespace DlgMisc
-{
-}
