@@ -5,6 +5,7 @@ namespace com.brirenix.idm.sts.library.impl {
 	using com.brirenix.idm.sts.library;
 	using com.brirenix.idm.sts.library.util;
 	using System.Xml;
+	using Attribute = com.brirenix.idm.sts.library.Attribute;
 
 	/*	@brief		Provides minimun implementation of the interface SecurityToken.
 	 */

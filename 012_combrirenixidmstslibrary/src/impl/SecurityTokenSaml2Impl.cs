@@ -12,6 +12,7 @@ using System.IO;
 using o = System.Object;
 
 using base64 = System.Convert;
+using com.brirenix.idm.sts.library.util;
 
 namespace com.brirenix.idm.sts.library.impl
 {
@@ -198,7 +199,7 @@ namespace com.brirenix.idm.sts.library.impl
             logger.Append(METHOD + "Start", LogLevel.INFO);
             try
             {
-                Parse(tokenElement.OwnerDocument.DocumentElement);
+                Parse(tokenElement);
             }
             catch (Exception exp)
             {
@@ -757,6 +758,10 @@ namespace com.brirenix.idm.sts.library.impl
 	    private Instance RegisterInstance(string inid, string instType) {
 		    string checkedInid = CheckstringValue(inid, "INID");
 		    string checkedInstType = CheckstringValue(instType, ATTRIBUTENAME_ATTRIBUTE_INSTANCETYPE);
+		    if (instances.ContainsKey(checkedInid))
+		    {
+			    return instances[checkedInid];
+		    }
 		    Instance instance = new InstanceImpl(checkedInid, checkedInstType);
 		    RegisterInstance(instance);
 		    return instance;

@@ -154,6 +154,14 @@ namespace com.brirenix.idm.sts.library.impl
 				if (elemList.Count > 0) {
 					conf.KeepCachedTokens = Int32.Parse(elemList[0].InnerText);
 				}
+                elemList = xmldoc.GetElementsByTagName("STSIssuerName");
+                if (elemList.Count > 0) {
+                    conf.STSIssuerName = elemList[0].InnerText;
+                }
+                elemList = xmldoc.GetElementsByTagName("STSCertificateFile");
+                if (elemList.Count > 0) {
+                    conf.STSCertificateFile = elemList[0].InnerText;
+                }
                 elemList = xmldoc.GetElementsByTagName("SAMEndpointAddress");
                 if (elemList.Count > 0) {
                     conf.SamEndpointAddress = elemList[0].InnerText;

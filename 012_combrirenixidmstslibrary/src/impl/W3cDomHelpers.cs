@@ -190,21 +190,7 @@ namespace com.brirenix.idm.sts.library.impl
                         }
                         catch (TypeLoadException) { /* Mono throws that if parse date is currently not supported */ }
                         
-                        // set timezone
-                        if(!ts.Equals(default(TimeSpan)))
-                        {
-                            // This takes the captured offset out of the parsed value. With
-                            // "-05:00" five hours are added; with "+02:00" two hours are
-                            // subtracted.
-                            if(flag)
-                            {
-                                date=date.Add(ts);
-                            }
-                            else
-                            {
-                                date=date.Subtract(ts);
-                            }
-                        }
+                        // DateTime.Parse has already applied the offset and given local time.
                         return date;
                     }
                     catch (FormatException fe)

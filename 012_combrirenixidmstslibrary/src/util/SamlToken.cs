@@ -12,7 +12,7 @@ namespace com.brirenix.idm.sts.library.util
     /// <summary>
     /// Carries a SAML assertion as a WSE security token of the SAML 1.1 token profile type.
     /// </summary>
-    public class SamlToken:SecurityToken
+    public class SamlToken:Microsoft.Web.Services3.Security.Tokens.SecurityToken
     {
         /// <summary>
         /// "new" hides the base member of the same name. The value is passed to the base
@@ -40,7 +40,7 @@ namespace com.brirenix.idm.sts.library.util
             return (XmlElement)document.ImportNode(_assertionElement, true);
         }
 
-        public override bool Equals(SecurityToken token)
+        public override bool Equals(Microsoft.Web.Services3.Security.Tokens.SecurityToken token)
         {
             // No token, not even this one, compares equal.
             return false;
