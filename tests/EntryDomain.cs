@@ -15,10 +15,12 @@ namespace TAHM.Tests
             return 0;
         }
 
-        public static void Run(CrossAppDomainDelegate body, string home = null)
+        public static void Run(CrossAppDomainDelegate body, string home = null, string configurationFile = null)
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", home ?? Path.Combine(Path.GetTempPath(), "tahm-tests", Guid.NewGuid().ToString("N")));
-            AppDomain domain = AppDomain.CreateDomain("entry", null, AppDomain.CurrentDomain.SetupInformation);
+            AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
+            setup.ConfigurationFile = configurationFile ?? setup.ConfigurationFile;
+            AppDomain domain = AppDomain.CreateDomain("entry", null, setup);
             try
             {
                 domain.ExecuteAssembly(typeof(EntryDomain).Assembly.Location);

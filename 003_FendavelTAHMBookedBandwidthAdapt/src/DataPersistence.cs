@@ -4,7 +4,6 @@ using Fendavel.BookedBandwidth;
 using Fendavel.CommonUtils;
 
 using MVShared.Model;
-using TAHM.Model;
 
 namespace Fendavel.TAHM.BookedBandwidthAdaptor
 {

@@ -1,11 +1,10 @@
 using System;
+using System.Configuration;
 using System.Linq;
 
 using com.brirenix.selrolia.sts.client.util;
-using com.brirenix.selrolia.sts.client.wctoken;
 using com.brirenix.idm.sts.library;
 using com.brirenix.idm.sts.library.util;
-using com.brirenix.idm.wso2.sts.client;
 
 
 using Fendavel.MSystemHlp;
@@ -46,8 +45,8 @@ namespace Fendavel.TAHM.BookedBandwidthAdaptor
         }
 
         private static String _serviceID = "http://s2a.p3gw.t-online.de";
-        private static String _samTokenServiceURL = "https://sts.idm.brirenix.com/TokenService";
-        private static String _serviceURL = "https://gateway.developer.brirenix.com/p3gw-mod-soap2access/services/soap2access";
+        private static String _samTokenServiceURL = ConfigurationManager.AppSettings["Soap2AccessTokenServiceURL"] ?? "https://sts.idm.brirenix.com/TokenService";
+        private static String _serviceURL = ConfigurationManager.AppSettings["Soap2AccessServiceURL"] ?? "https://gateway.developer.brirenix.com/p3gw-mod-soap2access/services/soap2access";
         private static String _domain = "t-online.de";
         private static String _profile = "profil1";
 
@@ -184,7 +183,7 @@ namespace Fendavel.TAHM.BookedBandwidthAdaptor
                 // "Linienkennung im DSLAM nicht hinreichend eindeutig identifizierbar" folgt immer
                 if (String.Equals(resultStatus.statusCode, "0100"))
                 {
-                    return BandwidthAnalysisError.SOAP_UserDeniesRequest;
+                    return BandwidthAnalysisError.SOAP_ApplicationError;
                 }
 
                 // This runs only for codes that are not handled above. An empty field list is

@@ -5,9 +5,7 @@ using Fendavel.BookedBandwidth;
 using Fendavel.CommonUtils;
 using Fendavel.MInfraIS2.Info;
 
-using Fendavel.MVShared.Logic;
 using MVShared.Model;
-using MCommon;
 
 namespace Fendavel.TAHM.BookedBandwidthAdaptor
 {

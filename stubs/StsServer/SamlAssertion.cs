@@ -106,6 +106,38 @@ namespace StsServer
             return assertion;
         }
 
+        /// <summary>
+        /// The user "name@realm" of the assertion in a WS-Security header, when it is for the audience, signed under
+        /// that user's password and still valid; a SOAP fault otherwise.
+        /// </summary>
+        public static string Verify(XmlElement security, IDictionary<string, string> passwords, string audience)
+        {
+            XmlElement assertion = security == null ? null : security["Assertion", Saml];
+            if (assertion == null)
+            {
+                throw new SoapFault("wsse", SoapServer.WsseNamespace, "InvalidSecurity", "no assertion in the security header", null, null);
+            }
+            var document = new XmlDocument { PreserveWhitespace = true };
+            document.AppendChild(document.ImportNode(assertion, true));
+            var nameId = (XmlElement)document.GetElementsByTagName("NameID", Saml)[0];
+            string user = nameId.InnerText + "@" + nameId.GetAttribute("NameQualifier");
+            var signed = new SignedXml(document);
+            signed.LoadXml((XmlElement)document.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl)[0]);
+            string password;
+            if (!passwords.TryGetValue(user, out password)
+                || !signed.CheckSignature(new HMACSHA1(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes(password))))
+                || document.GetElementsByTagName("Audience", Saml)[0].InnerText != audience)
+            {
+                throw new SoapFault("wsse", SoapServer.WsseNamespace, "FailedCheck", "the assertion is not valid here", null, null);
+            }
+            var conditions = (XmlElement)document.GetElementsByTagName("Conditions", Saml)[0];
+            if (DateTime.Parse(conditions.GetAttribute("NotOnOrAfter")).ToUniversalTime() <= DateTime.UtcNow)
+            {
+                throw new SoapFault("wsse", SoapServer.WsseNamespace, "MessageExpired", "the assertion has expired", null, null);
+            }
+            return user;
+        }
+
         private static XmlElement Add(XmlNode parent, string name)
         {
             XmlDocument document = parent as XmlDocument ?? parent.OwnerDocument;

@@ -6,9 +6,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Security.Cryptography.Xml;
-using System.Text;
 using System.Xml;
 
 namespace StsServer
@@ -77,7 +74,7 @@ namespace StsServer
                      + Element("tokenData", Issue("sts", login[0], password).OuterXml) + "</loginResponse>";
             }
 
-            string caller = Caller(security);
+            string caller = SamlAssertion.Verify(security, Passwords, "sts");
             string[] services = request.ChildNodes.OfType<XmlElement>().Where(e => e.LocalName == "serviceId").Select(e => e.InnerText).ToArray();
             string user = caller;
             switch (request.LocalName)
@@ -116,36 +113,6 @@ namespace StsServer
         {
             string[] name = user.Split('@');
             return new SamlAssertion { Audience = audience, User = name[0], Realm = name.Length > 1 ? name[1] : "", NotOnOrAfter = DateTime.UtcNow.Add(Lifetime) }.ToXml(password);
-        }
-
-        /// <summary>
-        /// The user of the login assertion in the security header: one this server signed, still valid.
-        /// </summary>
-        private string Caller(XmlElement security)
-        {
-            XmlElement assertion = security == null ? null : security["Assertion", SamlAssertion.Saml];
-            if (assertion == null)
-            {
-                throw new SoapFault("wsse", WsseNamespace, "InvalidSecurity", "no login assertion in the security header", null, null);
-            }
-            var document = new XmlDocument { PreserveWhitespace = true };
-            document.AppendChild(document.ImportNode(assertion, true));
-            XmlElement nameId = (XmlElement)document.GetElementsByTagName("NameID", SamlAssertion.Saml)[0];
-            string user = nameId.InnerText + "@" + nameId.GetAttribute("NameQualifier");
-            var signed = new SignedXml(document);
-            signed.LoadXml((XmlElement)document.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl)[0]);
-            string password;
-            if (!Passwords.TryGetValue(user, out password)
-                || !signed.CheckSignature(new HMACSHA1(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes(password)))))
-            {
-                throw new SoapFault("wsse", WsseNamespace, "FailedCheck", "the login assertion's signature is not valid", null, null);
-            }
-            var conditions = (XmlElement)document.GetElementsByTagName("Conditions", SamlAssertion.Saml)[0];
-            if (DateTime.Parse(conditions.GetAttribute("NotOnOrAfter")).ToUniversalTime() <= DateTime.UtcNow)
-            {
-                throw new SoapFault("wsse", WsseNamespace, "MessageExpired", "the login assertion has expired", null, null);
-            }
-            return user;
         }
 
         private static SoapFault Fault(string code, string message)
