@@ -19,8 +19,7 @@ namespace Fendavel.MSystemHlp
         /// </summary>
         public static SystemErrorCodes LoadXmlsIntoDataTable(string dir, string[] xmlFiles, string schemaFile, ref DataTable table)
         {
-            DataTable loaded = null;
-            SystemErrorCodes rc = FileHelper.Do(() =>
+            return Assign(() =>
             {
                 var set = new DataSet();
                 set.ReadXmlSchema(Path.Combine(dir, schemaFile));
@@ -28,14 +27,10 @@ namespace Fendavel.MSystemHlp
                 {
                     set.ReadXml(Path.Combine(dir, file), XmlReadMode.IgnoreSchema);
                 }
-                loaded = set.Tables[0];
+                DataTable loaded = set.Tables[0];
                 set.Tables.Remove(loaded);
-            });
-            if (rc == SystemErrorCodes.NO_ERROR)
-            {
-                table = loaded;
-            }
-            return rc;
+                return loaded;
+            }, ref table);
         }
 
         /// <summary>
@@ -65,19 +60,13 @@ namespace Fendavel.MSystemHlp
 
         public static SystemErrorCodes LoadBinIntoDataTable(string dir, string file, ref DataTable table)
         {
-            DataTable loaded = null;
-            SystemErrorCodes rc = FileHelper.Do(() =>
+            return Assign(() =>
             {
                 using (FileStream stream = File.OpenRead(Path.Combine(dir, file)))
                 {
-                    loaded = (DataTable)new BinaryFormatter().Deserialize(stream);
+                    return (DataTable)new BinaryFormatter().Deserialize(stream);
                 }
-            });
-            if (rc == SystemErrorCodes.NO_ERROR)
-            {
-                table = loaded;
-            }
-            return rc;
+            }, ref table);
         }
 
         public static SystemErrorCodes SaveDataTableToBin(string dir, string file, DataTable table)
@@ -110,12 +99,11 @@ namespace Fendavel.MSystemHlp
         /// </summary>
         public static SystemErrorCodes LeftJoin(DataRelation relation, ref DataTable table)
         {
-            DataTable joined = null;
-            SystemErrorCodes rc = FileHelper.Do(() =>
+            return Assign(() =>
             {
                 DataTable child = relation.ChildTable;
                 DataTable parent = relation.ParentTable;
-                joined = child.Clone();
+                DataTable joined = child.Clone();
                 joined.Constraints.Clear();
                 foreach (DataColumn column in parent.Columns)
                 {
@@ -129,12 +117,8 @@ namespace Fendavel.MSystemHlp
                     values.AddRange(parentRow == null ? new object[parent.Columns.Count] : parentRow.ItemArray);
                     joined.Rows.Add(values.ToArray());
                 }
-            });
-            if (rc == SystemErrorCodes.NO_ERROR)
-            {
-                table = joined;
-            }
-            return rc;
+                return joined;
+            }, ref table);
         }
 
         /// <summary>
@@ -142,15 +126,23 @@ namespace Fendavel.MSystemHlp
         /// </summary>
         public static SystemErrorCodes SelIntoDataTbl(DataView view, string filter, ref DataTable table)
         {
-            DataTable selected = null;
-            SystemErrorCodes rc = FileHelper.Do(() =>
+            return Assign(() =>
             {
                 view.RowFilter = filter;
-                selected = view.ToTable();
-            });
+                return view.ToTable();
+            }, ref table);
+        }
+
+        /// <summary>
+        /// Sets the table to what the function builds; when it throws, the table stays as it was.
+        /// </summary>
+        private static SystemErrorCodes Assign(Func<DataTable> build, ref DataTable table)
+        {
+            DataTable built = null;
+            SystemErrorCodes rc = FileHelper.Do(() => built = build());
             if (rc == SystemErrorCodes.NO_ERROR)
             {
-                table = selected;
+                table = built;
             }
             return rc;
         }

@@ -66,11 +66,12 @@ namespace TAHM
             model.GetMInfraISClientInfoCBImpl().InfoCMIOB_Connection_Changed += (s, e) =>
             {
                 statistics.NewConnectionSignalled(e.Data);
-                if (e.Data.eConnectionType != ConnectionType.BDA_TYPE_WAN || online == (model.IsINetAvailable() == true))
+                bool available = model.IsINetAvailable() == true;
+                if (e.Data.eConnectionType != ConnectionType.BDA_TYPE_WAN || online == available)
                 {
                     return;
                 }
-                online = model.IsINetAvailable() == true;
+                online = available;
                 notifications.SignalINetAvailabilityChange(online == true);
                 if (online == true)
                 {

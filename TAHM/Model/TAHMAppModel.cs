@@ -63,19 +63,14 @@ namespace TAHM.Model
 
         public CMIOB_Connection GetDefaultInetConnection()
         {
-            CMIOB_Connection wan = GetWANObject();
-            if (IsINetAvailable() != true || wan.WANConnData == null)
-            {
-                return null;
-            }
-            return _clientInfoMain.GetConnectionObjects().FirstOrDefault(c => c.eConnectionType != ConnectionType.BDA_TYPE_WAN
-                && c.eConnectionTypeSNrOrBSSIDOrMACOrRuidHash == wan.WANConnData.GetHttpConnectionRef());
+            CMIOB_WANConnData data = GetOnlineWANData();
+            return data == null ? null : _clientInfoMain.GetConnectionObjects().FirstOrDefault(c => c.eConnectionType != ConnectionType.BDA_TYPE_WAN
+                && c.eConnectionTypeSNrOrBSSIDOrMACOrRuidHash == data.GetHttpConnectionRef());
         }
 
         public string GetCurrentWANIPAddress()
         {
-            CMIOB_Connection wan = GetWANObject();
-            return IsINetAvailable() == true && wan.WANConnData != null ? wan.WANConnData.WANIPAddress : null;
+            return GetOnlineWANData()?.WANIPAddress;
         }
 
         /// <summary>
@@ -95,6 +90,14 @@ namespace TAHM.Model
         private CMIOB_Connection GetWANObject()
         {
             return _clientInfoMain.GetConnectionObjects().FirstOrDefault(c => c.eConnectionType == ConnectionType.BDA_TYPE_WAN);
+        }
+
+        /// <summary>
+        /// Where the internet runs while it is available, else null.
+        /// </summary>
+        private CMIOB_WANConnData GetOnlineWANData()
+        {
+            return IsINetAvailable() == true ? GetWANObject().WANConnData : null;
         }
 
         #endregion

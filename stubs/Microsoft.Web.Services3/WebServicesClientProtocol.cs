@@ -46,6 +46,7 @@ namespace Microsoft.Web.Services3
         private readonly SecurityTokenCollection _tokens;
         private bool _written;
         private int _depth;
+        private bool _pendingHeader;
 
         public SecurityHeaderWriter(XmlWriter inner, SecurityTokenCollection tokens)
         {
@@ -55,6 +56,7 @@ namespace Microsoft.Web.Services3
 
         public override void WriteStartElement(string prefix, string localName, string ns)
         {
+            FlushPendingHeader();
             _depth++;
             if (_depth == 2 && !_written && localName == "Body")
             {
@@ -68,8 +70,6 @@ namespace Microsoft.Web.Services3
                 _pendingHeader = true;
             }
         }
-
-        private bool _pendingHeader;
 
         private void WriteSecurity()
         {
@@ -104,7 +104,7 @@ namespace Microsoft.Web.Services3
         public override void WriteStartDocument(bool standalone) { _inner.WriteStartDocument(standalone); }
         public override void WriteEndDocument() { _inner.WriteEndDocument(); }
         public override void WriteDocType(string name, string pubid, string sysid, string subset) { _inner.WriteDocType(name, pubid, sysid, subset); }
-        public override void WriteCData(string text) { FlushPendingHeader(); _inner.WriteCData(text); }
+        public override void WriteCData(string text) { _inner.WriteCData(text); }
         public override void WriteComment(string text) { _inner.WriteComment(text); }
         public override void WriteProcessingInstruction(string name, string text) { _inner.WriteProcessingInstruction(name, text); }
         public override void WriteEntityRef(string name) { _inner.WriteEntityRef(name); }

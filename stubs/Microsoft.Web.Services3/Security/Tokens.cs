@@ -168,6 +168,6 @@ namespace Microsoft.Web.Services3.Security.Tokens
             get { return false; }
         }
 
-        private const string SecurityHeaderNamespace = "http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-secext-1.0.xsd";
+        private const string SecurityHeaderNamespace = SecurityHeaderWriter.WsseNamespace;
     }
 }
