@@ -32,11 +32,10 @@ namespace TAHM.Tests
         {
             EntryDomain.Run(() =>
             {
-                string global = ELBERENCoreStorage.MapLocationToPath(ELBERENStorageLocation.Global, "storagetest.config");
+                string global = Path.Combine(Path.GetDirectoryName(typeof(EntryDomain).Assembly.Location), "storagetest.config");
                 try
                 {
-                    ELBERENCoreStorage.WriteDocument(ELBERENStorageLocation.Global, "storagetest.config",
-                        Xml("<Configuration Mode='global'><Item ID='b'>global-b</Item></Configuration>"));
+                    Xml("<Configuration Mode='global'><Item ID='b'>global-b</Item></Configuration>").Save(global);
                     ELBERENCoreStorage.WriteDocument(ELBERENStorageLocation.User, "storagetest.config",
                         Xml("<Configuration><Item ID='a'>user-a</Item></Configuration>"));
 

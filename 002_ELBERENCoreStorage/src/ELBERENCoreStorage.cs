@@ -1830,7 +1830,7 @@ namespace ELBEREN.CoreStorage
                 {
                     fullpath = rootpath + "\\" + path;
                 }
-                return fullpath.ToLower().Replace('/', '\\');
+                return ELBERENEnvironment.StoredPath(fullpath);
             }
             catch (Exception ex)
             {

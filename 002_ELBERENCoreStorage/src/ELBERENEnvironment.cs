@@ -45,9 +45,7 @@ namespace ELBEREN.CoreStorage
 					return "";
 
 				string		exe = System.IO.Path.GetDirectoryName(ass.Location);
-				// Paths are stored lower-case with backslashes only, so callers can compare them
-				// as plain strings.
-				exepath = exe.ToLower().Replace('/', '\\');
+				exepath = StoredPath(exe);
 				if (!exepath.EndsWith(@"\"))
 					exepath += @"\";
 
@@ -70,8 +68,8 @@ namespace ELBEREN.CoreStorage
 				// ProgramFiles
 				root = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + ROOTPATH_EXT;
 
-				// For example "C:\Program Files" becomes "c:\program files\netzmanager\".
-				rootpath = root.ToLower().Replace('/', '\\');
+				// For example "C:\Program Files" becomes "c:\program files\netzmanager\" on Windows.
+				rootpath = StoredPath(root);
 				if (!Directory.Exists(rootpath))
 					Directory.CreateDirectory(rootpath);
 
@@ -94,7 +92,7 @@ namespace ELBEREN.CoreStorage
 				// Shared by all users of the machine, unlike DataPath, which is per user.
 				root = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + DATAPATH_EXT;
 
-				Programdatapath = root.ToLower().Replace('/', '\\');
+				Programdatapath = StoredPath(root);
 				if (!Directory.Exists(Programdatapath))
 					Directory.CreateDirectory(Programdatapath);
 
@@ -117,7 +115,7 @@ namespace ELBEREN.CoreStorage
 				// AppData
 				root = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + DATAPATH_EXT;
 
-				datapath = root.ToLower().Replace('/', '\\');
+				datapath = StoredPath(root);
 				if (!Directory.Exists(datapath))
 					Directory.CreateDirectory(datapath);
 
@@ -141,7 +139,7 @@ namespace ELBEREN.CoreStorage
 				root = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + TEMPDATAPATH_EXT;
 
 				// This folder is not created here, so callers must create it before writing to it.
-				tempdatapath = root.ToLower().Replace('/', '\\');
+				tempdatapath = StoredPath(root);
 
 				return tempdatapath;
 			}
@@ -159,7 +157,7 @@ namespace ELBEREN.CoreStorage
 
 				// GetFolderPath returns no trailing separator, so one is added below to match the
 				// other paths.
-				docpath = Environment.GetFolderPath(Environment.SpecialFolder.Personal).ToLower().Replace('/', '\\');
+				docpath = StoredPath(Environment.GetFolderPath(Environment.SpecialFolder.Personal));
 				if (!docpath.EndsWith(@"\"))
 					docpath += @"\";
 
@@ -205,6 +203,17 @@ namespace ELBEREN.CoreStorage
 
 				return userpath;
 			}
+		}
+		#endregion
+
+		#region - methoden -
+		/// <summary>
+		/// Paths are stored with backslashes only. Where the file system ignores case (Windows) they are lower-case too,
+		/// so callers can compare them as plain strings; elsewhere each keeps the case the system gives.
+		/// </summary>
+		internal static string StoredPath(string path)
+		{
+			return (Path.DirectorySeparatorChar == '\\' ? path.ToLower() : path).Replace('/', '\\');
 		}
 		#endregion
 	}
