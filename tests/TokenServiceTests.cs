@@ -109,6 +109,9 @@ namespace TAHM.Tests
             service.InvalidateTokensForServices(new[] { "tv" });
             service.InvalidateTokensForUserID("alice@realm");
             Assert.Single(service.GetTokensForSession(new[] { "mail" }, "s", 0));
+            service.GetTokensForUserID(new[] { "mail" }, "alice@realm", null, null, 0);
+            service.InvalidateTokensForSession("s");
+            Assert.Single(service.GetTokensForUserID(new[] { "mail" }, "alice@realm", null, null, 0));
             service.InvalidateAllTokens();
             Assert.Throws<InvalidSessionFailure>(() => service.GetTokensForSession(new[] { "mail" }, "s", 0));
         }

@@ -107,15 +107,15 @@ namespace StsServer
         }
 
         /// <summary>
-        /// The user "name@realm" of the assertion in a WS-Security header, when it is for the audience, signed under
-        /// that user's password and still valid; a SOAP fault otherwise.
+        /// The user "name@realm" of the one assertion in a WS-Security header, when it is for the audience, signed
+        /// under that user's password and still valid; a SOAP fault otherwise.
         /// </summary>
         public static string Verify(XmlElement security, IDictionary<string, string> passwords, string audience)
         {
             XmlElement assertion = security == null ? null : security["Assertion", Saml];
-            if (assertion == null)
+            if (assertion == null || assertion.NextSibling is XmlElement)
             {
-                throw new SoapFault("wsse", SoapServer.WsseNamespace, "InvalidSecurity", "no assertion in the security header", null, null);
+                throw new SoapFault("wsse", SoapServer.WsseNamespace, "InvalidSecurity", "not one assertion in the security header", null, null);
             }
             var document = new XmlDocument { PreserveWhitespace = true };
             document.AppendChild(document.ImportNode(assertion, true));

@@ -111,9 +111,8 @@ namespace com.brirenix.idm.sts.library.impl
             return securityTokens;
         }
         /// <summary>
-        /// The STS token is added to the shared request context and removed after the call. A fault
-        /// is rethrown by HandleFault, which skips the Clear below, so the next call's Clear in
-        /// RenewStsLogin or a login always starts from an empty list only when a login runs.
+        /// The STS token is added to the shared request context and removed after the call, also
+        /// when HandleFault rethrows a fault, so the next request sends only its own token.
         /// </summary>
         private SecurityToken[] GetTokensFromSts(String[] services)
         {
@@ -129,7 +128,10 @@ namespace com.brirenix.idm.sts.library.impl
             {
                 HandleFault(se);
             }
-            webservice.RequestSoapContext.Security.Tokens.Clear();
+            finally
+            {
+                webservice.RequestSoapContext.Security.Tokens.Clear();
+            }
             // responses is non-null here: HandleFault always throws, so a SOAP fault never reaches
             // this line.
             SecurityToken[] securityTokens = this.extractSecurityTokens(responses);
@@ -184,8 +186,10 @@ namespace com.brirenix.idm.sts.library.impl
             {
                 HandleFault(se);
             }
-
-            webservice.RequestSoapContext.Security.Tokens.Clear();
+            finally
+            {
+                webservice.RequestSoapContext.Security.Tokens.Clear();
+            }
             SecurityToken[] securityTokens = extractSecurityTokens(responses);
 
             return securityTokens;
@@ -225,8 +229,10 @@ namespace com.brirenix.idm.sts.library.impl
             {
                 HandleFault(se);
             }
-
-            webservice.RequestSoapContext.Security.Tokens.Clear();
+            finally
+            {
+                webservice.RequestSoapContext.Security.Tokens.Clear();
+            }
             SecurityToken[] securityTokens = extractSecurityTokens(responses);
             return securityTokens;
         }
@@ -263,8 +269,10 @@ namespace com.brirenix.idm.sts.library.impl
             {
                 HandleFault(se);
             }
-
-            webservice.RequestSoapContext.Security.Tokens.Clear();
+            finally
+            {
+                webservice.RequestSoapContext.Security.Tokens.Clear();
+            }
             SecurityToken[] securityTokens = extractSecurityTokens(responses);
             return securityTokens;
         }

@@ -108,11 +108,14 @@ namespace com.brirenix.idm.sts.library.impl
 			System.String tokenString;
 			try
 			{
-                System.IO.FileStream fis = new System.IO.FileStream(filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-				long tokenFileLength = fis.Length;
-				byte[] b = new byte[tokenFileLength];
-                // A single Read is assumed to fill the whole buffer with the file contents.
-                fis.Read(b, 0, b.Length);
+				byte[] b;
+				using (System.IO.FileStream fis = new System.IO.FileStream(filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+				{
+					long tokenFileLength = fis.Length;
+					b = new byte[tokenFileLength];
+					// A single Read is assumed to fill the whole buffer with the file contents.
+					fis.Read(b, 0, b.Length);
+				}
 				tokenString = new UTF8Encoding().GetString(b);
 				// With no encoding attribute, content that parses as base64 is taken as base64,
 				// and anything else as XML text.

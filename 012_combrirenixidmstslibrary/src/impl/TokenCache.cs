@@ -47,9 +47,12 @@ namespace com.brirenix.idm.sts.library.impl
         public void PutToken(SecurityToken token, string serviceId) {
             lock(this){
                 String tokenId = token.GetID();
-                tokenMap.Put(tokenId, token);
                 // Each service holds one token ID. A second put for the same service replaces the
-                // ID, but the earlier token stays in tokenMap.
+                // ID and drops the earlier token unless another key still refers to it.
+                if (tokenIdMap.ContainsKey(serviceId)) {
+                    RemoveTokenByService(serviceId);
+                }
+                tokenMap.Put(tokenId, token);
                 tokenIdMap.Put(serviceId, tokenId);
             }
         }
@@ -58,6 +61,9 @@ namespace com.brirenix.idm.sts.library.impl
             {
                 string uidKey = BuildKey(serviceId, uid, idx, null, null);
                 string tokenId = token.GetID();
+                if (userTokenIdMap.ContainsKey(uidKey)) {
+                    RemoveTokenByKey(uidKey);
+                }
                 tokenMap.Put(tokenId, token);
                 userTokenIdMap.Put(uidKey, tokenId);
                 UpdateKeyTimestamp(uidKey);
@@ -68,6 +74,9 @@ namespace com.brirenix.idm.sts.library.impl
             {
                 string uidKey = BuildKey(serviceId, uid, idx, profile, null);
                 string tokenId = token.GetID();
+                if (userTokenIdMap.ContainsKey(uidKey)) {
+                    RemoveTokenByKey(uidKey);
+                }
                 tokenMap.Put(tokenId, token);
                 userTokenIdMap.Put(uidKey, tokenId);
                 UpdateKeyTimestamp(uidKey);
@@ -80,6 +89,9 @@ namespace com.brirenix.idm.sts.library.impl
                 // collide with a user key for the same service.
                 string sessionKey = BuildKey(serviceId, null, null, null, ssid);
                 string tokenId = token.GetID();
+                if (userTokenIdMap.ContainsKey(sessionKey)) {
+                    RemoveTokenByKey(sessionKey);
+                }
                 tokenMap.Put(tokenId, token);
                 userTokenIdMap.Put(sessionKey, tokenId);
                 UpdateKeyTimestamp(sessionKey);
@@ -321,17 +333,27 @@ namespace com.brirenix.idm.sts.library.impl
         private void RemoveTokenByKey(string key) {
             string tokenId = userTokenIdMap[key];
             if (tokenId != null) {
-                tokenMap.Remove(tokenId);
                 userTokenIdMap.Remove(key);
                 userTokenAccessTimeMap.Remove(key);
+                RemoveTokenIfUnused(tokenId);
             }
         }
 
         private void RemoveTokenByService(string serviceId) {
             string tokenId = tokenIdMap[serviceId];
             if (tokenId != null) {
-                tokenMap.Remove(tokenId);
                 tokenIdMap.Remove(serviceId);
+                RemoveTokenIfUnused(tokenId);
+            }
+        }
+
+        /// <summary>
+        /// One token can stand under several keys, for example for a user and for a session, so it
+        /// leaves tokenMap only when no key refers to its ID any more.
+        /// </summary>
+        private void RemoveTokenIfUnused(string tokenId) {
+            if (!tokenIdMap.ContainsValue(tokenId) && !userTokenIdMap.ContainsValue(tokenId)) {
+                tokenMap.Remove(tokenId);
             }
         }
 

@@ -114,14 +114,16 @@ namespace com.brirenix.idm.sts.library.impl
 
         public static XmlDocument ParseFile(String filename)
         {
-            XmlTextReader doc = new XmlTextReader(filename);
-            doc.Namespaces = true;
-            doc.XmlResolver = null;
-            XmlDocument result = new XmlDocument();
-            result.XmlResolver = null;
-            result.PreserveWhitespace = true;
-            result.Load(doc);
-            return result;
+            using (XmlTextReader doc = new XmlTextReader(filename))
+            {
+                doc.Namespaces = true;
+                doc.XmlResolver = null;
+                XmlDocument result = new XmlDocument();
+                result.XmlResolver = null;
+                result.PreserveWhitespace = true;
+                result.Load(doc);
+                return result;
+            }
         }
 
         /// <summary>
