@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Net;
 using System.Security;
 using System.Xml;
 using ELBEREN.CoreStorage;
@@ -136,6 +137,25 @@ namespace TAHM.Tests
                 {
                     doc.Load(stream);
                 }
+                Assert.Equal("text", doc.SelectSingleNode("//Entry").InnerText);
+
+                var listener = new HttpListener();
+                string url = "http://127.0.0.1:" + new Random().Next(20000, 40000) + "/doc.xml";
+                listener.Prefixes.Add(url.Substring(0, url.Length - "doc.xml".Length));
+                listener.Start();
+                byte[] served = File.ReadAllBytes(file);
+                listener.BeginGetContext(result =>
+                {
+                    HttpListenerContext context = listener.EndGetContext(result);
+                    context.Response.OutputStream.Write(served, 0, served.Length);
+                    context.Response.Close();
+                }, null);
+                doc = new XmlDocument();
+                using (var stream = new ELBERENStream(url, enc))
+                {
+                    doc.Load(stream);
+                }
+                listener.Close();
                 Assert.Equal("text", doc.SelectSingleNode("//Entry").InnerText);
 
                 var set = new DataSet("Set");

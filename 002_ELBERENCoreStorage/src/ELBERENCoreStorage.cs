@@ -1585,6 +1585,7 @@ namespace ELBEREN.CoreStorage
                     if (isSoap)
                     {
                         SoapFormatter soap = new SoapFormatter();
+                        soap.Binder = DataSetBinder.Create(dataSetType);
                         using (ELBERENStream stream = new ELBERENStream(fileName, enc))
                         {
                             set = (DataSet)soap.Deserialize(stream);
@@ -1912,6 +1913,36 @@ namespace ELBEREN.CoreStorage
             sb.Append(DateTime.Now.Millisecond.ToString("000"));
             sb.Append("> ");
             sb.Append(str);
+        }
+        #endregion
+
+        #region private class DataSetBinder
+        /// <summary>
+        /// Lets the SOAP formatter build only the expected data set and the types of System.Data it holds.
+        /// </summary>
+        private class DataSetBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            private System.Type dataSetType;
+
+            private DataSetBinder(System.Type dataSetType)
+            {
+                this.dataSetType = dataSetType;
+            }
+
+            public static DataSetBinder Create(System.Type dataSetType)
+            {
+                return new DataSetBinder(dataSetType);
+            }
+
+            public override System.Type BindToType(string assemblyName, string typeName)
+            {
+                System.Type type = System.Type.GetType(typeName + ", " + assemblyName, true);
+                if (type != dataSetType && type.Assembly != typeof(DataSet).Assembly && type != typeof(Version))
+                {
+                    throw new System.Runtime.Serialization.SerializationException(string.Format("Typ '{0}' ist in einem DataSet nicht erlaubt.", type));
+                }
+                return type;
+            }
         }
         #endregion
     }

@@ -419,14 +419,16 @@ namespace ELBEREN.CoreStorage
 
             checkedstream = true;
            
-                if (this.FileName != null && System.IO.File.Exists(FileName))
+                // A stream from an HTTP address already holds the downloaded data in BaseStream.
+                if (this.FileName != null && (System.IO.File.Exists(FileName) || this.BaseStream != null))
                 {
                     if (this.VariableStream == null && this.CanRead)
                     {
-                        
+                        if (this.BaseStream == null)
+                        {
                            FileAccess a= TryFileAccess(this.FileName, FileAccess.Read);
                             this.BaseStream = new FileStream(this.FileName, FileMode.Open, a);
-                            
+                        }
                             this.VariableStream = CreateReadStream(this.BaseStream, this.Encryption);
                     
                     }
@@ -506,8 +508,10 @@ namespace ELBEREN.CoreStorage
                     request = (HttpWebRequest)WebRequest.Create(filename);
                     response = (HttpWebResponse)request.GetResponse();
                     s = response.GetResponseStream();
-                    ASCIIEncoding encoding = new ASCIIEncoding();
-                    var bytes = encoding.GetBytes(new StreamReader(s).ReadToEnd());
+                    // The content is taken byte for byte, since encrypted or compressed data is binary.
+                    MemoryStream content = new MemoryStream();
+                    s.CopyTo(content);
+                    var bytes = content.ToArray();
                     this.BaseStream = new MemoryStream(bytes, false);
                     this.StreamSize = bytes.Length;
                     s.Close();
@@ -600,7 +604,12 @@ namespace ELBEREN.CoreStorage
               try
               {
                   byte[] retBuffer = new byte[StreamSize];
-                  VariableStream.Read(retBuffer, 0, retBuffer.Length);
+                  // Decompressing and decrypting streams may return fewer bytes per Read.
+                  int read = 0, count;
+                  while (read < retBuffer.Length && (count = VariableStream.Read(retBuffer, read, retBuffer.Length - read)) > 0)
+                  {
+                      read += count;
+                  }
                   return retBuffer;
               }
               catch
@@ -627,7 +636,8 @@ namespace ELBEREN.CoreStorage
                     {
                         this.VariableStream.Dispose();
                     }
-                    catch(Exception) 
+                    // A failed final flush of a written file is passed on, since the file is incomplete.
+                    catch(Exception) when (!UsedForWrite)
                     {
                     }
                 }
