@@ -106,6 +106,9 @@ namespace TAHM.Tests
 
             adaptor.NewConnectionSignalled(Wan("phone"));
             Assert.Equal(3, changes.Count);
+            adaptor.NewConnectionSignalled(Wan("phone", "R1"));
+            adaptor.NewConnectionSignalled(Wan(null));
+            Assert.Null(database.GetRecordForCurrentSession());
             GC.KeepAlive(adaptor);
         }
 

@@ -146,11 +146,14 @@ namespace TAHMNS.Adaptor
 		
 		/// <summary>
 		/// Runs on the finalizer thread, so the database may be disposed while another object still
-		/// refers to it.
+		/// refers to it. A constructor that threw on a null argument left no database to dispose.
 		/// </summary>
 		~TAHMStatisticsAdaptor()
 		{
-			_database.Dispose();
+			if(_database != null)
+			{
+				_database.Dispose();
+			}
 		}
 		
 		#endregion
@@ -253,8 +256,9 @@ namespace TAHMNS.Adaptor
 						_internalState = internalWANState.DOWN;
 						
 						// A session is ended only if one was started through a connection or
-						// router reference.
-						if(_lastConnectionRef != string.Empty || _lastRouterRef != string.Empty)
+						// router reference, or is still open after a failed signal cleared them.
+						if(_lastConnectionRef != string.Empty || _lastRouterRef != string.Empty ||
+						   _database.GetRecordForCurrentSession() != null)
 						{
 						    _database.SignalConnectionEnd();
 						}
