@@ -658,9 +658,9 @@ Exit:
         DateTime dtNow = DateTime.Now; 
         //--- basic fields when no state is defined for a notif
         filterStrs.Add("(Parent.bDontShowAgain is null OR Parent.bDontShowAgain=false)");
-        filterStrs.Add(String.Format("(Parent.dtShowNext is null OR Parent.dtShowNext<='#{0}#')", dtNow.ToString()));
-        filterStrs.Add(String.Format("(StartDate is null OR StartDate<='#{0}#')", dtNow.ToString()));
-        filterStrs.Add(String.Format("(ExpDate>='#{0}#')", dtNow.ToString()));  // normally not null
+        filterStrs.Add(String.Format("(Parent.dtShowNext is null OR Parent.dtShowNext<=#{0}#)", dtNow.ToString(CultureInfo.InvariantCulture)));
+        filterStrs.Add(String.Format("(StartDate is null OR StartDate<=#{0}#)", dtNow.ToString(CultureInfo.InvariantCulture)));
+        filterStrs.Add(String.Format("(ExpDate>=#{0}#)", dtNow.ToString(CultureInfo.InvariantCulture)));  // normally not null
         if (sysState.ShowMasterNotifOnly)
         {
           filterStrs.Add("(Master=true)");
@@ -1254,7 +1254,7 @@ Exit:
       
 			//--- notify result
       ChangeState( PushInfoDBState.NotOpen);
-      RaiseUpdateResult(rc, needUpdatePushinfos, pidbIni.pushNotifVersion, pidbIni.pushNotifIconsVersion);
+      RaiseUpdateResult(rc, needUpdatePushinfos || needUpdateIcons, pidbIni.pushNotifVersion, pidbIni.pushNotifIconsVersion);
     }
 
 

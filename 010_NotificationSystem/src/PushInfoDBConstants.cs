@@ -120,7 +120,9 @@ namespace NotificationSystem
         {
           string oldVerStr = pidbIni.pushNotifVersion;
           UInt64 newVer = Convert.ToUInt64(newPushNotifVersion);
-          UInt64 oldVer = (null == oldVerStr) ? 0: Convert.ToUInt64(oldVerStr);
+          // A missing or unreadable stored version counts as 0, so the update is installed.
+          UInt64 oldVer;
+          UInt64.TryParse(oldVerStr, out oldVer);
           bNeedUpdate = (newVer > oldVer);
         }
         catch (Exception)
@@ -136,7 +138,9 @@ namespace NotificationSystem
         {
           string oldVerStr = pidbIni.pushNotifIconsVersion;
           UInt64 newVer = Convert.ToUInt64(newIconsVersion);
-          UInt64 oldVer = (null == oldVerStr) ? 0 : Convert.ToUInt64(oldVerStr);
+          // A missing or unreadable stored version counts as 0, so the update is installed.
+          UInt64 oldVer;
+          UInt64.TryParse(oldVerStr, out oldVer);
           bNeedUpdate = (newVer > oldVer);
         }
         catch (Exception)

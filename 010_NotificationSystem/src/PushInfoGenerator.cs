@@ -112,18 +112,18 @@ namespace NotificationSystem
                         Debugout(String.Format("Stop: critical error, could not close Database, rc = {0}", rc));
                     }
                 }
+                // clear callback notifier under the lock of the database query, so a timer
+                // callback already running sees it either set or null; CheckDBOpen then reports
+                // the generator as not initialized.
+                m_cbPushinfoData = null;
             }
-            // clear callback notifier
-            m_cbPushinfoData = null;
-            // A timer callback already running can still see these as null; CheckDBOpen then
-            // reports the generator as not initialized.
-            m_cbNotifQueue = null;
             // reset lists and other state data
             lock (m_pauseResumeSignalLock)
             {
                 // Once this is null, the clicked, closed and pulled-back handlers log an error and
-                // skip the removal.
+                // skip the removal; a running check leaves before it would enqueue.
                 m_setSignalledPushinfos = null;
+                m_cbNotifQueue = null;
             }
             ExtDebugout("<<Stop");
         }
