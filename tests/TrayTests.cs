@@ -52,13 +52,19 @@ namespace TAHM.Tests
                     Assert.True(diagnosis.Enabled);
                     tray.ShowAmpelGruenIcon();
                     Assert.False(diagnosis.Enabled);
+                    bool opened = false;
+                    tray.ContextMenuOpenClicked += (s, e) => opened = true;
+                    tray.ContextMenu.MenuItems[0].PerformClick();
+                    Assert.True(opened);
+                    tray.Visible = false;
+                    tray.Visible = true;
                     tray.Text = "online";
                     tray.ShowBalloonTip(0, "never", "shown", ELBERENToolTipIcon.Info);
                     tray.ShowBalloonTip(3000, "Title", "Text", ELBERENToolTipIcon.Info);
                 }
             });
 
-            Assert.Equal("[tray] added: icon #FFFF00, tooltip \"\"\n[tray] icon #FF0000\n[tray] icon #00FF00\n" +
+            Assert.Equal("[tray] added: icon #FFFF00, tooltip \"\"\n[tray] icon #FF0000\n[tray] icon #00FF00\n[tray] hidden\n[tray] shown\n" +
                          "[tray] tooltip \"online\"\n[tray] balloon \"Title\": Text (3000 ms)\n[tray] deleted\n", output);
         }
 
@@ -81,6 +87,12 @@ namespace TAHM.Tests
                     Assert.Equal("StopAnimation", tray.Text);
                     Assert.Same(tray.DefaultIcon, tray.Icon);
                 }
+                var disposed = new ELBERENNotifyIcon();
+                disposed.InitializeContextMenu();
+                disposed.SetAnimationClip(new Bitmap(40, 16));
+                disposed.StartAnimation(10, 0);
+                disposed.Dispose();
+                Trace.Pump(() => false, 300);
             });
         }
 

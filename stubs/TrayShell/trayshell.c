@@ -81,7 +81,7 @@ int Shell_NotifyIcon(unsigned message, NOTIFYICONDATA *data)
     switch (message) {
     case NIM_ADD:
         printf("[tray] added: icon %s, tooltip \"%s\"%s\n", icon_name(data->hIcon), data->szTip,
-               (data->dwState & NIS_HIDDEN) ? ", hidden" : "");
+               (data->uFlags & NIF_STATE) && (data->dwState & NIS_HIDDEN) ? ", hidden" : "");
         break;
     case NIM_MODIFY:
         if (data->uFlags & NIF_ICON)
@@ -90,7 +90,7 @@ int Shell_NotifyIcon(unsigned message, NOTIFYICONDATA *data)
             printf("[tray] tooltip \"%s\"\n", data->szTip);
         if (data->uFlags & NIF_INFO)
             printf("[tray] balloon \"%s\": %s (%u ms)\n", data->szInfoTitle, data->szInfo, data->uVersion);
-        if (!(data->uFlags & (NIF_ICON | NIF_TIP | NIF_INFO)))
+        if (data->uFlags & NIF_STATE)
             printf("[tray] %s\n", (data->dwState & NIS_HIDDEN) ? "hidden" : "shown");
         break;
     case NIM_DELETE:

@@ -153,14 +153,14 @@ namespace MWindowsFormsHlp.Systray
 
             System.IO.Stream stream;
 
-            stream = assembly.GetManifestResourceStream( "MWindowsFormsHlp.Systray.Resources.ampelGelb.ico" );
-            _ampelGelb = new Icon(stream);
+            using (stream = assembly.GetManifestResourceStream( "MWindowsFormsHlp.Systray.Resources.ampelGelb.ico" ))
+                _ampelGelb = new Icon(stream);
 
-            stream = assembly.GetManifestResourceStream( "MWindowsFormsHlp.Systray.Resources.ampelGruen.ico");
-            _ampelGruen=new Icon(stream);
+            using (stream = assembly.GetManifestResourceStream( "MWindowsFormsHlp.Systray.Resources.ampelGruen.ico"))
+                _ampelGruen=new Icon(stream);
 
-            stream = assembly.GetManifestResourceStream( "MWindowsFormsHlp.Systray.Resources.ampelRot.ico");
-            _ampelRot=new Icon(stream);
+            using (stream = assembly.GetManifestResourceStream( "MWindowsFormsHlp.Systray.Resources.ampelRot.ico"))
+                _ampelRot=new Icon(stream);
         }
 
 
@@ -299,6 +299,8 @@ namespace MWindowsFormsHlp.Systray
                     timer.Tick -= new EventHandler(timer_Tick);
                 }
                 timer = null;
+                if (animationTimer != null)
+                    animationTimer.Stop();
                 animationTimer = null;
                 base.Dispose(disposing);
             }
@@ -342,7 +344,7 @@ namespace MWindowsFormsHlp.Systray
                 ndata.uCallbackMessage = WM_USER;
                 ndata.hIcon = _icon.Handle;
                 ndata.szTip = _text;
-                ndata.uFlags = NIF_TIP | NIF_MESSAGE | NIF_ICON;
+                ndata.uFlags = NIF_TIP | NIF_MESSAGE | NIF_ICON | NIF_STATE;
                 // Visibility is passed with the add, so an icon created while Visible is false is
                 // registered hidden. The mask limits the change to the NIS_HIDDEN bit.
                 ndata.dwState = (uint)(_visible ? 0 : NIS_HIDDEN);
@@ -439,6 +441,7 @@ namespace MWindowsFormsHlp.Systray
                     ndata.cbSize = (uint)Marshal.SizeOf(ndata);
                     ndata.hwnd = _msgHandler.Handle;
                     ndata.uID = 0;
+                    ndata.uFlags = NIF_STATE;
                     ndata.dwState = (uint)(_visible ? 0 : NIS_HIDDEN);
                     ndata.dwStateMask = NIS_HIDDEN;
                     Shell_NotifyIcon(NIM_MODIFY, ref ndata);
@@ -619,6 +622,8 @@ namespace MWindowsFormsHlp.Systray
                 // negative value.
                 ndata.uVersion = (uint)timeout;
                 ndata.uFlags |= NIF_INFO;
+                // The icon values match the shell's NIIF_NONE, NIIF_INFO, NIIF_WARNING and NIIF_ERROR.
+                ndata.dwInfoFlags = (uint)tipIcon;
 
                 Shell_NotifyIcon(NIM_MODIFY, ref ndata);
             }
@@ -644,18 +649,18 @@ namespace MWindowsFormsHlp.Systray
 
             this.ContextMenu = new ContextMenu();
 
-            this._miOpenTAHM = new MenuItem("Öffnen", this.ContextMenuOpenClicked);
+            this._miOpenTAHM = new MenuItem("Öffnen", (s, e) => { if (ContextMenuOpenClicked != null) ContextMenuOpenClicked(s, e); });
             _miOpenTAHM.DefaultItem = true;
 
-            this._miSettings = new MenuItem("Einstellungen", this.ContextMenuSettingsClicked);
+            this._miSettings = new MenuItem("Einstellungen", (s, e) => { if (ContextMenuSettingsClicked != null) ContextMenuSettingsClicked(s, e); });
 
-            this._miAboutBox = new MenuItem("Info Über", this.ContextMenuAboutBoxClicked);
+            this._miAboutBox = new MenuItem("Info Über", (s, e) => { if (ContextMenuAboutBoxClicked != null) ContextMenuAboutBoxClicked(s, e); });
 
-            this._miExit = new MenuItem("Beenden", this.ContextMenuExitClicked);
+            this._miExit = new MenuItem("Beenden", (s, e) => { if (ContextMenuExitClicked != null) ContextMenuExitClicked(s, e); });
 
-            this._miStartWizAcc = new MenuItem("Fehlerdiagnose starten", this.ContextMenuStartWizAccClicked);
+            this._miStartWizAcc = new MenuItem("Fehlerdiagnose starten", (s, e) => { if (ContextMenuStartWizAccClicked != null) ContextMenuStartWizAccClicked(s, e); });
 
-            this._miNewConnection = new MenuItem("Neue Verbindung einrichten", this.ContextMenuNewConnectionClicked);
+            this._miNewConnection = new MenuItem("Neue Verbindung einrichten", (s, e) => { if (ContextMenuNewConnectionClicked != null) ContextMenuNewConnectionClicked(s, e); });
             // Diagnosis stays disabled until ShowAmpelRedIcon enables it.
             this._miStartWizAcc.Enabled = false;
 
