@@ -456,15 +456,17 @@ namespace Fendavel.Transferrate
             // Uses the real elapsed time, not the nominal interval. Example: 1,500,000 bytes over
             // 1.5 s gives 1,000,000 bytes per second.
             double span = (now - _timeOfLastMeasurement).TotalSeconds;
+            // The counters are read once; the same values are the next call's baselines, so no
+            // bytes fall between two intervals.
+            long bytesSent = _currentNetworkStatistics.GetSentBytes();
+            long bytesReceived = _currentNetworkStatistics.GetReceivedBytes();
             Rates retVal = new Rates
             {
-                SentRate = this.SafeRateCalculation(_bytesSentLast, _currentNetworkStatistics.GetSentBytes(), span),
-                ReceivedRate = this.SafeRateCalculation(_bytesReceivedLast, _currentNetworkStatistics.GetReceivedBytes(), span)   //this could be optimized in the way that optimal retrieves are made...
+                SentRate = this.SafeRateCalculation(_bytesSentLast, bytesSent, span),
+                ReceivedRate = this.SafeRateCalculation(_bytesReceivedLast, bytesReceived, span)   //this could be optimized in the way that optimal retrieves are made...
             };
-            // The counters are read again here, so bytes moved between the two reads count in
-            // neither interval.
-            _bytesSentLast = _currentNetworkStatistics.GetSentBytes();
-            _bytesReceivedLast = _currentNetworkStatistics.GetReceivedBytes();
+            _bytesSentLast = bytesSent;
+            _bytesReceivedLast = bytesReceived;
             _timeOfLastMeasurement = now;
             return retVal;
         }
