@@ -139,9 +139,8 @@ namespace Fendavel.Statistics.ConnectionsDatabase
         {
             ConnectionRecord rec = ConnectionRecord.Create(connection, _system);
             _connectionTable.Add(rec);
-            // Each new record starts a timer; the previous one is only disposed in
-            // CloseConnectionRecord, not on the first-connection path or after
-            // SignalConnectionEnd.
+            // Each new record starts a timer; the previous one was disposed when its record was
+            // closed in CloseConnectionRecord or ended in SignalConnectionEnd.
             updateTimer = new Timer((o) => { PeriodicUpdate(); }, null, timerDueTime, timerDueTime);
             return rec;
         }
@@ -205,6 +204,8 @@ namespace Fendavel.Statistics.ConnectionsDatabase
                     // The last update stamps EndTime before the record is dropped and the table
                     // saved.
                     _currentConnectionRecord.UpdateRecord(_currentConnection, _system);
+                    updateTimer.Dispose();
+                    updateTimer = null;
                     _currentConnection = null;
                     _currentConnectionRecord = null;
                     _connectionTable.Save(_system.GetDataBasePath());
@@ -424,7 +425,7 @@ namespace Fendavel.Statistics.ConnectionsDatabase
 
             _disposed = true;
             GC.SuppressFinalize(this);
-            // Ends and saves the current record, but disposes no timer.
+            // Ends and saves the current record, which disposes its timer.
             SignalConnectionEnd();
         }
 
