@@ -133,6 +133,8 @@ namespace Fendavel.Deskband
 
         public void Dispose()
         {
+            // The transfer rates stop reaching the band before its shell is disposed.
+            Unregister();
             _deskbandCommunication.Dispose();
         }
 
@@ -321,13 +323,15 @@ namespace Fendavel.Deskband
 
         private IntPtr GetMainWindowHandle()
         {
-            Process curproc = Process.GetCurrentProcess();
             IntPtr  RetVal  = IntPtr.Zero;
 
-            // MainWindowHandle is IntPtr.Zero if the process has no main window.
-            if (curproc != null)
+            using (Process curproc = Process.GetCurrentProcess())
             {
-                RetVal = curproc.MainWindowHandle;
+                // MainWindowHandle is IntPtr.Zero if the process has no main window.
+                if (curproc != null)
+                {
+                    RetVal = curproc.MainWindowHandle;
+                }
             }
 
             return RetVal;
