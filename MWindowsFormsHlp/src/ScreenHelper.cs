@@ -338,7 +338,7 @@ namespace MWindowsFormsHlp
 
             topDip = minScreenTopPixels * (96.0 / dpiY);
             leftDip = minScreenLeftPixels * (96.0 / dpiX);
-            heightDip = heightPixels * (96.0f / dpiY);
+            heightDip = heightPixels * (96.0 / dpiY);
             widthDip = widthPixels * (96.0 / dpiX);
         }
 
