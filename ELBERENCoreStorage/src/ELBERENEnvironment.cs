@@ -21,7 +21,7 @@ namespace ELBEREN.CoreStorage
 		#region - member -
 		private static string exepath = null;
 		private static string rootpath = null;
-		private static string Programdatapath = null;
+		private static string programdatapath = null;
 		private static string datapath = null;
 		private static string tempdatapath = null;
 		private static string docpath = null;
@@ -84,19 +84,19 @@ namespace ELBEREN.CoreStorage
 		{
 			get
 			{
-				if (Programdatapath != null)
-					return Programdatapath;
+				if (programdatapath != null)
+					return programdatapath;
 
 				string		root = null;
 
 				// Shared by all users of the machine, unlike DataPath, which is per user.
 				root = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + DATAPATH_EXT;
 
-				Programdatapath = StoredPath(root);
-				if (!Directory.Exists(Programdatapath))
-					Directory.CreateDirectory(Programdatapath);
+				programdatapath = StoredPath(root);
+				if (!Directory.Exists(programdatapath))
+					Directory.CreateDirectory(programdatapath);
 
-				return Programdatapath;
+				return programdatapath;
 			}
 		}
 
