@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Fendavel.BookedBandwidth;
 using Fendavel.MSystemHlp.SELROLIA.Soap2Access;
 using Fendavel.CommonUtils;
@@ -17,7 +16,7 @@ namespace Fendavel.TAHM.BookedBandwidthAdaptor
         private BandwidthAnalysisError _error;
 
         // SOAP handlers - used to analyze the fields sent from the SOAP request
-        private Dictionary<String, Action<String>> _SoapAnswerHandlers;
+        private Dictionary<String, Action<String>> _soapAnswerHandlers;
 
 
         /// <summary>
@@ -44,7 +43,7 @@ namespace Fendavel.TAHM.BookedBandwidthAdaptor
         {
             // Stored or direct results must name a medium type, because this constructor marks
             // them successful without further checks.
-            Fendavel.CommonUtils.ParameterTester.TestStringArgumentsOnNullOrEmpty(accessMediumType);
+            ParameterTester.TestStringArgumentsOnNullOrEmpty(accessMediumType);
             _wasSuccessful = true;
             AccessMediumType = accessMediumType;
             UpstreamSpeed = upstream;
@@ -75,21 +74,21 @@ namespace Fendavel.TAHM.BookedBandwidthAdaptor
 
         private void SetUpSoapAnswerHandlers()
         {
-            _SoapAnswerHandlers = new Dictionary<String, Action<String>>();
-            _SoapAnswerHandlers.Add("access_medium_type", new Action<String>((s) => { AccessMediumType = s; }));
+            _soapAnswerHandlers = new Dictionary<String, Action<String>>();
+            _soapAnswerHandlers.Add("access_medium_type", (s) => { AccessMediumType = s; });
 
-            _SoapAnswerHandlers.Add("access_up_speed", (s) =>
+            _soapAnswerHandlers.Add("access_up_speed", (s) =>
             {
                 // Convert.ToInt32 throws on text that is not a number or is larger than Int32.
                 // AnalyzeFields catches that and marks the whole result as failed.
                 UpstreamSpeed = Convert.ToInt32(s);
             });
 
-            _SoapAnswerHandlers.Add("access_down_speed", (s) =>
+            _soapAnswerHandlers.Add("access_down_speed", (s) =>
             {
                 DownStreamSpeed = Convert.ToInt32(s);
             });
-            _SoapAnswerHandlers.Add("access_interleaver", (s) =>
+            _soapAnswerHandlers.Add("access_interleaver", (s) =>
             {
                 // Interleaver value "0" means fast path. Any other value, including null, means
                 // interleaved.
@@ -107,9 +106,9 @@ namespace Fendavel.TAHM.BookedBandwidthAdaptor
             {
                 foreach (KeyValueType currentField in fields)
                 {
-                    if (_SoapAnswerHandlers.ContainsKey(currentField.key))
+                    if (_soapAnswerHandlers.ContainsKey(currentField.key))
                     {
-                        _SoapAnswerHandlers[currentField.key](currentField.value);
+                        _soapAnswerHandlers[currentField.key](currentField.value);
                     }
                 }
                 // A later duplicate key overwrites the value from an earlier one.

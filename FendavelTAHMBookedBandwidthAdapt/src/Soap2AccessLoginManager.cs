@@ -1,6 +1,5 @@
 using System;
 using System.Configuration;
-using System.Linq;
 
 using com.brirenix.selrolia.sts.client.util;
 using com.brirenix.idm.sts.library;
@@ -45,7 +44,7 @@ namespace Fendavel.TAHM.BookedBandwidthAdaptor
         }
 
         private static String _serviceID = "http://s2a.p3gw.t-online.de";
-        private static String _samTokenServiceURL = ConfigurationManager.AppSettings["Soap2AccessTokenServiceURL"] ?? "https://sts.idm.brirenix.com/TokenService";
+        private static String _tokenServiceURL = ConfigurationManager.AppSettings["Soap2AccessTokenServiceURL"] ?? "https://sts.idm.brirenix.com/TokenService";
         private static String _serviceURL = ConfigurationManager.AppSettings["Soap2AccessServiceURL"] ?? "https://gateway.developer.brirenix.com/p3gw-mod-soap2access/services/soap2access";
         private static String _domain = "t-online.de";
         private static String _profile = "profil1";
@@ -83,7 +82,7 @@ namespace Fendavel.TAHM.BookedBandwidthAdaptor
                 try
                 {
                     _tracer.Writeline("Fetching security token for SOAP service.");
-                    _token = STSHelper.GetToken(_samTokenServiceURL,
+                    _token = STSHelper.GetToken(_tokenServiceURL,
                                                 _serviceID,
                                                 ParseUserString(userLogin.UserName),
                                                 _domain,
@@ -123,7 +122,7 @@ namespace Fendavel.TAHM.BookedBandwidthAdaptor
                 return _loginError;
             }
 
-            // <summary> Removes @ and everything behind </summary>
+            /// <summary> Removes @ and everything behind </summary>
             private String ParseUserString(String userName)
             {
                 // Only the local part is sent to the token service, with the domain passed
@@ -151,22 +150,22 @@ namespace Fendavel.TAHM.BookedBandwidthAdaptor
             private BandwidthAnalysisError GetFieldsViaSOAP(out KeyValueType[] fields)
             {
                 String details;
-                Soap2AccessService ws2AccessService = new Soap2AccessService();
-                ws2AccessService.Url = _serviceURL;
-                ws2AccessService.Proxy = GetWebProxy();
+                Soap2AccessService soap2AccessService = new Soap2AccessService();
+                soap2AccessService.Url = _serviceURL;
+                soap2AccessService.Proxy = GetWebProxy();
 
                 // The token is serialized as XML and wrapped as a SAML token so the WSE security
                 // header can carry it.
                 Microsoft.Web.Services3.Security.Tokens.SecurityToken trustToken = new SamlToken(_token.SerializeAsText("text/xml"));
-                ws2AccessService.RequestSoapContext.Security.Tokens.Add(trustToken);
+                soap2AccessService.RequestSoapContext.Security.Tokens.Add(trustToken);
 
                 _tracer.Writeline("Requesting soap2access (Bandbreitenanalyse) infos ...");
-                ResultStatus resultStatus = ws2AccessService.getAccessInfo(_ipAddress, _profile, out details, out fields);
+                ResultStatus resultStatus = soap2AccessService.getAccessInfo(_ipAddress, _profile, out details, out fields);
                 _tracer.Writeline("soap2acces result value: {0}, result string: {1}", resultStatus.statusCode, resultStatus.statusMessage);
 
                 // The token is removed once the call returns. If getAccessInfo throws, this line
                 // is never reached.
-                ws2AccessService.RequestSoapContext.Security.Tokens.Clear();
+                soap2AccessService.RequestSoapContext.Security.Tokens.Clear();
 
                 if (String.Equals(resultStatus.statusCode, "0000"))
                 {
@@ -188,7 +187,7 @@ namespace Fendavel.TAHM.BookedBandwidthAdaptor
 
                 // This runs only for codes that are not handled above. An empty field list is
                 // reported separately from other failures.
-                if (fields.Count() == 0)
+                if (fields.Length == 0)
                 {
                     return BandwidthAnalysisError.XML_CantReadStreams;
                 }
