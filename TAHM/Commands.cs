@@ -115,7 +115,7 @@ namespace TAHM
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void RunErrorAssistant()
         {
-            _tracer.Writeline("Router check: {0}", new DlgTProgressAAK().WaitShowDlgTProgresAAK(null));
+            _tracer.Writeline("Router check: {0}", new DlgTProgressAAK().WaitShowDlgTProgressAAK(null));
         }
 
         #endregion

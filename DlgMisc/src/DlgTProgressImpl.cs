@@ -65,14 +65,14 @@ namespace DlgMisc
         {
             var worker = (System.ComponentModel.BackgroundWorker)sender;
 
-            DlgTProgressSettings progremInfo = (DlgTProgressSettings)e.Argument;
+            DlgTProgressSettings progressInfo = (DlgTProgressSettings)e.Argument;
 
 
             // Example: waitSecs 3 shows "Noch 3 Sekunden", then 2, then "Noch 1 Sekunde"; zero or
             // negative waitSecs returns at once.
-            for (int i = progremInfo.StartIncValue; worker.CancellationPending == false && i < progremInfo.EndIncValue; i++)
+            for (int i = progressInfo.StartIncValue; worker.CancellationPending == false && i < progressInfo.EndIncValue; i++)
             {
-                int sec = progremInfo.EndIncValue - i;
+                int sec = progressInfo.EndIncValue - i;
 
                 string info = "Noch " + sec;
 
@@ -91,7 +91,7 @@ namespace DlgMisc
                     }
                 }
 
-                Thread.Sleep(progremInfo.IncSleepIntervalMs);
+                Thread.Sleep(progressInfo.IncSleepIntervalMs);
             }
         }
         

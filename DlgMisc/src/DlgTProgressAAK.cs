@@ -24,7 +24,7 @@ namespace DlgMisc
         /// Shows a modal progress dialog while the router check runs on a background worker, and
         /// blocks until the dialog closes.
         /// </summary>
-        public AakHelper.AakAvailabilityResult WaitShowDlgTProgresAAK(Window owner)
+        public AakHelper.AakAvailabilityResult WaitShowDlgTProgressAAK(Window owner)
         {
             var dlg = new DlgTProgress();
             HelperWindow.SetWndOwnerSafe(dlg, owner);
@@ -77,10 +77,10 @@ namespace DlgMisc
             }
 
             // Tells IsAakAvailable that it is not being called from the dialog thread.
-            var isAAkCalledFromDlgThread = false;
+            var isAakCalledFromDlgThread = false;
 
             var maxTimeoutInSec = 10;
-            _aakAvailabilityResult = _aakHelper.IsAakAvailable(isAAkCalledFromDlgThread, maxTimeoutInSec);
+            _aakAvailabilityResult = _aakHelper.IsAakAvailable(isAakCalledFromDlgThread, maxTimeoutInSec);
 
         }
     }

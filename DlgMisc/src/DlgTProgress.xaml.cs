@@ -86,7 +86,7 @@ namespace DlgMisc
             DialogText = dialogText;
         }
 
-        #region Konstructor
+        #region Konstruktor
 
         public DlgTProgress()
         {
