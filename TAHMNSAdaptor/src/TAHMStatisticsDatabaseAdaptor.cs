@@ -82,8 +82,8 @@ namespace TAHMNS.Adaptor
         /// </summary>
         public string GetDataBasePath()
 		{
-			string statistcsFilePath = Path.Combine(@"Netzmanager", @"statistics", @"database.bin");
-			string decomposed = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), statistcsFilePath);
+			string statisticsFilePath = Path.Combine(@"Netzmanager", @"statistics", @"database.bin");
+			string databasePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), statisticsFilePath);
 			
 			string statisticsDirPath = Path.Combine(@"Netzmanager", @"statistics");
 			string directory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), statisticsDirPath);
@@ -93,14 +93,14 @@ namespace TAHMNS.Adaptor
                 Directory.CreateDirectory(directory);
             }
 			
-			if(!File.Exists(decomposed))
+			if(!File.Exists(databasePath))
 			{
                 // File.Create returns an open stream; closing it at once releases the handle so
                 // the database can open the file itself.
-                File.Create(decomposed).Close();
+                File.Create(databasePath).Close();
 			}
 			
-			return decomposed;
+			return databasePath;
 		}
 		
 		#endregion		
@@ -169,9 +169,9 @@ namespace TAHMNS.Adaptor
 		private string _lastConnectionRef = string.Empty;
 		private string _lastRouterRef = string.Empty;
 		
-		private internalWANState _internalState = internalWANState.DOWN;
+		private InternalWANState _internalState = InternalWANState.DOWN;
 		
-		private enum internalWANState
+		private enum InternalWANState
 		{
 			UP = 0,
 			DOWN = 1,
@@ -248,12 +248,12 @@ namespace TAHMNS.Adaptor
 						_tracer.Writeline("WAN connection down has been signalled.");
 						
 						// Repeated down signals are ignored so a session is ended only once.
-						if(_internalState == internalWANState.DOWN)
+						if(_internalState == InternalWANState.DOWN)
 						{
 							return;
 						}
 						
-						_internalState = internalWANState.DOWN;
+						_internalState = InternalWANState.DOWN;
 						
 						// A session is ended only if one was started through a connection or
 						// router reference, or is still open after a failed signal cleared them.
@@ -274,7 +274,7 @@ namespace TAHMNS.Adaptor
 					if(!string.Equals(_lastConnectionRef, connCMIOB.WANConnData.GetHttpConnectionRef()))
 					{
 						//new connection
-						_internalState = internalWANState.UP;
+						_internalState = InternalWANState.UP;
 						
 						_lastConnectionRef = connCMIOB.WANConnData.GetHttpConnectionRef();
 						_lastRouterRef = string.Empty;
