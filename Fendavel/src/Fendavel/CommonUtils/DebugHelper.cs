@@ -16,16 +16,16 @@ namespace Fendavel.CommonUtils
         ///  CTOR, access only through helper methods, assign to debug out handler and add corresponding prefix
         /// </summary>
         /// <param name="debugHandler">destination debug handler</param>
-        /// <param name="Prefix">prefix, which is included in every debugout</param>
-        internal DebugHelper(DebugOutHandler debugHandler, string Prefix)
+        /// <param name="prefix">prefix, which is included in every debugout</param>
+        internal DebugHelper(DebugOutHandler debugHandler, string prefix)
         {
             // Both handler and prefix must be non-null; empty strings are allowed.
-            if (debugHandler == null || Prefix == null)
+            if (debugHandler == null || prefix == null)
             {
                 throw new ArgumentNullException();
             }
             _debugOut = debugHandler;
-            prefix = Prefix;
+            this.prefix = prefix;
         }
 
         /// <summary>
@@ -52,11 +52,11 @@ namespace Fendavel.CommonUtils
         /// Create debug helper with debugger handler and prefix
         /// </summary>
         /// <param name="handler">destination for tracemsg</param>
-        /// <param name="Prefix">trace prefix</param>
+        /// <param name="prefix">trace prefix</param>
         /// <returns>dummy instance</returns>
-        public static DebugHelper Create(DebugOutHandler handler, string Prefix)
+        public static DebugHelper Create(DebugOutHandler handler, string prefix)
         {
-            return new DebugHelper(handler, Prefix);
+            return new DebugHelper(handler, prefix);
         }
 
         /// <summary>

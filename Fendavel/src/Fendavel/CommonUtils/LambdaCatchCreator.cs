@@ -42,27 +42,27 @@ namespace Fendavel.CommonUtils
         /// <summary>
         /// Quick create one Exceptioncatch on every exception for tracing only
         /// </summary>
-        /// <param name="_tracer">Trace-Handle to log exception to</param>
+        /// <param name="tracer">Trace-Handle to log exception to</param>
         /// <returns>delegate, which can be executed to put your func in the get exceptions wrapped otherwise</returns>
-        public static DoWithLambdaCatch CreateTraceCatcher(ITrace _tracer)
+        public static DoWithLambdaCatch CreateTraceCatcher(ITrace tracer)
         {
             // Every exception is traced and then swallowed, so callers continue as if the action
             // succeeded.
-            return LambdaCatchCreator.Create(ExceptionInfo.Default(e => _tracer.TraceException(e)));
+            return LambdaCatchCreator.Create(ExceptionInfo.Default(e => tracer.TraceException(e)));
         }
 
         /// <summary>
         /// Quick create one Exceptioncatch on every exception for tracing only, with exception rethrow
         /// </summary>
-        /// <param name="_tracer">Trace-Handle to log exception to</param>
+        /// <param name="tracer">Trace-Handle to log exception to</param>
         /// <returns>delegate, which can be executed to put your func in the get exceptions wrapped otherwise</returns>
-        public static DoWithLambdaCatch CreateTraceCatcherWithRethrow(ITrace _tracer)
+        public static DoWithLambdaCatch CreateTraceCatcherWithRethrow(ITrace tracer)
         {
             // The action rethrows from inside the catch, so the caller receives a new Exception
             // whose inner exception is the original.
             return LambdaCatchCreator.Create(ExceptionInfo.Default(e => 
                                              { 
-                                                _tracer.TraceException(e);
+                                                tracer.TraceException(e);
                                                 throw new Exception("Catched exception in LambdaCatchHandler", e);
                                              })
                                             );

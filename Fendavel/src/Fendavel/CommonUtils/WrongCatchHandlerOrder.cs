@@ -10,10 +10,10 @@ namespace Fendavel.CommonUtils
         /// <summary>
         /// CTOR, with message composition
         /// </summary>
-        /// <param name="FormattedMessage">Message</param>
+        /// <param name="formattedMessage">Message</param>
         /// <param name="args">Messageparameters</param>
-        public WrongCatchHandlerOrder(string FormattedMessage, params object[] args)
-            : base(string.Format(FormattedMessage, args))
+        public WrongCatchHandlerOrder(string formattedMessage, params object[] args)
+            : base(string.Format(formattedMessage, args))
         {
 
         }

@@ -10,23 +10,23 @@ namespace Common
     public static class FormatHelper
     {
         /// <summary>
-        /// Return the list as string, where each item is seperated by seperator
+        /// Return the list as string, where each item is separated by separator
         /// </summary>
         /// <typeparam name="TData">Type of the underlying data</typeparam>
         /// <param name="list">list to format</param>
-        /// <param name="seperator">seperator for items</param>
-        /// <returns>seperated string</returns>
-        public static string EnumerableToString<TData>(IEnumerable<TData> list, string seperator)
+        /// <param name="separator">separator for items</param>
+        /// <returns>separated string</returns>
+        public static string EnumerableToString<TData>(IEnumerable<TData> list, string separator)
         {
             // The separator is also required; only null is rejected, an empty separator is
             // allowed.
-            Fendavel.CommonUtils.ParameterTester.TestObjectArgumentsOnNull(list, seperator);
+            Fendavel.CommonUtils.ParameterTester.TestObjectArgumentsOnNull(list, separator);
 
             StringBuilder sb = new StringBuilder();
             foreach(TData arg in list) {
                 // The separator is appended after every item, so [1,2] with "," gives "1,2,". An
                 // empty list gives an empty string.
-                sb.AppendFormat("{0}{1}", arg, seperator);
+                sb.AppendFormat("{0}{1}", arg, separator);
             }
             return sb.ToString();
         }

@@ -114,7 +114,7 @@ namespace Fendavel.CommonUtils
         /// <param name="e">Thrown exception</param>
         /// <param name="assert">If true, debug output handler is assereted</param>
         /// <param name="message">Message to pass to ApplicationException</param>
-        public static void generateApplicationException(Exception e, bool assert, string message)
+        public static void GenerateApplicationException(Exception e, bool assert, string message)
         {
             // Both branches trace the same text; they differ only in which tracer method is used.
             if (assert)
