@@ -42,7 +42,7 @@ namespace TAHM
             TAHMStatisticsAdaptor statistics = TAHMStatisticsAdaptor.Create(tFactory, database, ConnectionFactory.Create(tFactory, model), model);
 
             InformationSource rates = InformationSource.GetInstance(tFactory);
-            database.ConnectionChanged += (s, e) => rates.ConnectionChanged(e.newConnection);
+            database.ConnectionChanged += (s, e) => rates.ConnectionChanged(e.NewConnection);
 
             Commands commands = Commands.Create(tFactory, model, database);
             DeskbandManager deskband = DeskbandManager.Create(tFactory, new DeskbandUtilitiesShell(), commands, rates);

@@ -83,7 +83,7 @@ namespace TAHM.Tests
             ConnectionTable table = ConnectionTable.Create(Trace.Factory);
             IStatisticsDatabase database = DatabaseManager.Create(Trace.Factory, system.User, system, table);
             var changes = new List<string>();
-            database.ConnectionChanged += (s, e) => changes.Add(e.newConnection.GetConnectionKey());
+            database.ConnectionChanged += (s, e) => changes.Add(e.NewConnection.GetConnectionKey());
             TAHMStatisticsAdaptor adaptor = TAHMStatisticsAdaptor.Create(Trace.Factory, database, ConnectionFactory.Create(Trace.Factory, model), model);
 
             adaptor.NewConnectionSignalled(Ras("phone"));

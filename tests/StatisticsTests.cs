@@ -38,7 +38,7 @@ namespace TAHM.Tests
             var changes = new List<string>();
             using (IStatisticsDatabase db = Manager(system))
             {
-                db.ConnectionChanged += (s, e) => changes.Add(e.newConnection.GetName());
+                db.ConnectionChanged += (s, e) => changes.Add(e.NewConnection.GetName());
                 var lan = new TestConnection { Key = "lan", Name = "Ethernet" };
                 var wlan = new TestConnection { Key = "wlan", Name = "Home", Local = LocalAreaNetworkType.WLAN };
 

@@ -219,12 +219,12 @@ namespace Fendavel.Statistics.ConnectionsDatabase
         }
 
         /// make a query on the underlying connection database using specified query 
-        private IEnumerable<TResult> DoQuery<TResult>(QueryDelegate<TResult> query) // generic for to be independet from queried properties
+        private IEnumerable<TResult> DoQuery<TResult>(QueryDelegate<TResult> query) // generic for to be independent from queried properties
         {
             _tracer.Writeline("Doing query on database with count: {0}", _connectionTable.AsEnumerable().Count());
             // Only records of the user given at construction are passed to the query, whatever the
             // table holds.
-            return query(_connectionTable.AsEnumerable().Cast<ConnectionRecord>().Where(r => r.UserName == _userName));
+            return query(_connectionTable.AsEnumerable().Where(r => r.UserName == _userName));
         }
 
         /// generates an expression to match equal values for a specified property with a corresponding value and from a specified parameter 

@@ -16,8 +16,8 @@ namespace Fendavel.Statistics.ConnectionsDatabase
         public ConnectionChangedEventArgs(IConnection newConn)
         {
             ParameterTester.TestObjectArgumentsOnNull(newConn);
-            newConnection = newConn;
+            NewConnection = newConn;
         }
-        public IConnection newConnection { get; private set; }
+        public IConnection NewConnection { get; private set; }
     }
 }
