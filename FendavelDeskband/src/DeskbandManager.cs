@@ -46,7 +46,7 @@ namespace Fendavel.Deskband
 
         #endregion FIELDS
 
-        #region conatiners
+        #region containers
 
         private void DoOnGuiDispatcher(Action act)
         {
@@ -61,7 +61,7 @@ namespace Fendavel.Deskband
         {
         }
 
-        #endregion conatiners
+        #endregion containers
 
         // A class for containing data for the visibility changed event
         public class DeskbandVisibility : EventArgs
@@ -71,7 +71,7 @@ namespace Fendavel.Deskband
             private DeskbandVisibility(DeskbandStatus stat)
             {
                 // Any status other than Loaded counts as hidden.
-                IsVisible = (stat == DeskbandStatus.Loaded) ? true : false;
+                IsVisible = stat == DeskbandStatus.Loaded;
             }
 
             public static DeskbandVisibility Create(DeskbandStatus stat)
@@ -83,7 +83,7 @@ namespace Fendavel.Deskband
         // Firing an event when visibility changes
         public event EventHandler<DeskbandVisibility> DeskbandVisibilityChanged;
 
-        private void FireVisibiltyChangedEvent(DeskbandStatus status)
+        private void FireVisibilityChangedEvent(DeskbandStatus status)
         {
             if (DeskbandVisibilityChanged != null)
             {
@@ -166,7 +166,7 @@ namespace Fendavel.Deskband
             Action action = () =>
             {
                 StartCommunication();
-                FireVisibiltyChangedEvent(DeskbandStatus.Loaded);
+                FireVisibilityChangedEvent(DeskbandStatus.Loaded);
             };
 
             __defaultCatcher.Invoke(action);
@@ -199,8 +199,8 @@ namespace Fendavel.Deskband
                 // Both rates go through the same normalizer; the error callback ignores errors.
                 _transfer.RegisterWithSource(new BwInfoHandler(UpdateDeskband),
                                              _tracer,
-                                             new Normalizer(NormTokBitperSecond),
-                                             new Normalizer(NormTokBitperSecond),
+                                             new Normalizer(NormToKBitPerSecond),
+                                             new Normalizer(NormToKBitPerSecond),
                                              (e) => { },
                                              "Deskband handler");
             };
@@ -208,7 +208,7 @@ namespace Fendavel.Deskband
             __defaultCatcher.Invoke(action);
         }
 
-        private double NormTokBitperSecond(double value)
+        private double NormToKBitPerSecond(double value)
         {
             // Bytes per second to kBit/s, e.g. 2048 B/s * 8 / 1024 = 16 kBit/s.
             return (value * 8)/1024;
@@ -278,7 +278,7 @@ namespace Fendavel.Deskband
         {
             _deskbandCommunicationIsActive = false;
             Unregister();
-            FireVisibiltyChangedEvent(DeskbandStatus.Unloaded);
+            FireVisibilityChangedEvent(DeskbandStatus.Unloaded);
         }
 
         public void SignalStatus(NMStati status)
@@ -323,30 +323,30 @@ namespace Fendavel.Deskband
 
         private IntPtr GetMainWindowHandle()
         {
-            IntPtr  RetVal  = IntPtr.Zero;
+            IntPtr  retVal  = IntPtr.Zero;
 
             using (Process curproc = Process.GetCurrentProcess())
             {
                 // MainWindowHandle is IntPtr.Zero if the process has no main window.
                 if (curproc != null)
                 {
-                    RetVal = curproc.MainWindowHandle;
+                    retVal = curproc.MainWindowHandle;
                 }
             }
 
-            return RetVal;
+            return retVal;
         }
 
         public bool IsDeskbandVisible()
         {
-            Boolean RetVal = false;
+            Boolean retVal = false;
 
             // If the call throws, the catcher swallows it and false is returned.
-            Action action = () => RetVal = _deskbandCommunication.IsVisible();
+            Action action = () => retVal = _deskbandCommunication.IsVisible();
 
             __defaultCatcher.Invoke(action);
 
-            return RetVal;
+            return retVal;
         }
         #endregion.params
 
