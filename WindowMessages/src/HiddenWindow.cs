@@ -88,10 +88,10 @@ namespace WindowMessages
             if (msg == (int)WndMsg.WM_QUERYOPEN)
             {
                 handled = true;
-                return new IntPtr(0);
+                return IntPtr.Zero;
             }
 
-            return new IntPtr(0);
+            return IntPtr.Zero;
         }
 
         public void Dispose()
