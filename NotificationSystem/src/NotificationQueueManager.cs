@@ -30,15 +30,15 @@ namespace NotificationSystem
             INotificationQueueManager instance;
             lock (m_lockFactory)
             {
-                if (m_singlInstance == null)
+                if (m_singleInstance == null)
                 {
-                    m_singlInstance = new NotificationQueueManager();
+                    m_singleInstance = new NotificationQueueManager();
                 }
                 // The count rises on every call, including the one that builds the instance. Each
                 // Create therefore needs exactly one matching Destroy, or the instance is never
                 // disposed.
                 ++m_instanceCount;
-                instance = m_singlInstance;
+                instance = m_singleInstance;
             }
 
             return instance;
@@ -66,8 +66,8 @@ namespace NotificationSystem
                 // later Create then builds a fresh instance.
                 if (m_instanceCount == 0)
                 {
-                    m_singlInstance.Dispose();
-                    m_singlInstance = null;
+                    m_singleInstance.Dispose();
+                    m_singleInstance = null;
                 }
             }
         }
@@ -230,7 +230,7 @@ namespace NotificationSystem
 
         #region Members
 
-        static private NotificationQueueManager m_singlInstance = null;
+        static private NotificationQueueManager m_singleInstance = null;
         static private uint m_instanceCount = 0;
         static private object m_lockFactory = new object();
 
