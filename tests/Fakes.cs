@@ -40,7 +40,7 @@ namespace TAHM.Tests
         public WideAreaNetworkType GetWideAreaConnectionType() { return Wide; }
         public LocalAreaNetworkType GetLocalAreaConnectionType() { return Local; }
         public string GetConnectionKey() { return Key; }
-        public string GetGateWayIPAddresss() { return "0.0.0.0"; }
+        public string GetGateWayIPAddress() { return "0.0.0.0"; }
         public string GateWayMACAddress() { return "00-00-00-00-00-00"; }
         public string GetName() { return Name; }
     }

@@ -105,7 +105,7 @@ namespace Fendavel.Statistics.ConnectionsDatabase
 
             // Both gateway values are stored as text so the record serializes without the address
             // types.
-            GateWayIP = connection.GetGateWayIPAddresss().ToString();
+            GateWayIP = connection.GetGateWayIPAddress().ToString();
             GateWayMACAddress = connection.GateWayMACAddress().ToString();
 
             WideConnectionType = connection.GetWideAreaConnectionType();

@@ -94,7 +94,7 @@ public class ConnectionAdapter : IConnection
         return _connectionKey;
     }
 
-    public string GetGateWayIPAddresss()
+    public string GetGateWayIPAddress()
     {
         return _IPAddress;
     }

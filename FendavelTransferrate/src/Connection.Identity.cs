@@ -13,7 +13,7 @@ namespace Fendavel.Transferrate
             return _connectionIdentifier.GetConnectionKey();
         }
 
-        public string GetGateWayIPAddresss()
+        public string GetGateWayIPAddress()
         {
             return "0.0.0.0";
         }

@@ -27,7 +27,7 @@ namespace Fendavel.Transferrate
         WideAreaNetworkType GetWideAreaConnectionType();
         LocalAreaNetworkType GetLocalAreaConnectionType();
         string GetConnectionKey();
-        string GetGateWayIPAddresss();
+        string GetGateWayIPAddress();
         string GateWayMACAddress();
         string GetName();
     }

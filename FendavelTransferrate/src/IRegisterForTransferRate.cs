@@ -16,8 +16,8 @@ namespace Fendavel.Transferrate
 
     public interface IRegisterForTransferRate
     {
-        void RegisterWithSource(BwInfoHandler handler, ITrace tracer, ErrorDelegate onError, string Name);
-        void RegisterWithSource(BwInfoHandler handler, ITrace tracer, Normalizer uploadNormalizer, Normalizer downloadNormalizer, ErrorDelegate onError, string Name);
+        void RegisterWithSource(BwInfoHandler handler, ITrace tracer, ErrorDelegate onError, string name);
+        void RegisterWithSource(BwInfoHandler handler, ITrace tracer, Normalizer uploadNormalizer, Normalizer downloadNormalizer, ErrorDelegate onError, string name);
         bool UnregisterFromSource(BwInfoHandler handler);
     }
 }
