@@ -238,21 +238,21 @@ namespace com.brirenix.idm.sts.library.impl
 						throw new InvalidTokenException(ErrorCode.VALIDATION_FAILED, ErrorCode.VALIDATION_FAILED.GetMessage());
 					}
 					string audience = token.GetAudience();
-					int? i1 = null;
+					int? index = null;
 					if (audience != null)
 					{
                         if(serviceMap.ContainsKey(audience)) 
                         {
-							i1 = (int?)serviceMap[audience];
+							index = serviceMap[audience];
 						}
 					}
 					// A token whose audience is null or was not requested is rejected, so a token
 					// is never put under a service it was not issued for.
-					if (!i1.HasValue)
+					if (!index.HasValue)
 					{
 						throw new InvalidTokenException(ErrorCode.UNEXPECTED_AUDIENCE, audience);
 					}
-					result[i1.Value] = token;
+					result[index.Value] = token;
 					// The token is cached under its audience, using the same key priority as the
 					// lookup.
 					PutTokenInCache(token, audience, uid, idx, profile, ssid);

@@ -75,7 +75,7 @@ namespace com.brirenix.idm.sts.library.impl
         /// InnerXml holds only the node's content, without its own start and end tags. ToByteArray
         /// uses OuterXml instead.
         /// </summary>
-        public static String Tostring(XmlNode node)
+        public static String ToString(XmlNode node)
         {
            return node.InnerXml;
         }
@@ -85,9 +85,9 @@ namespace com.brirenix.idm.sts.library.impl
         /// external resources. Whitespace is not preserved here, unlike ParseByteArray and
         /// ParseFile.
         /// </summary>
-        public static XmlDocument Parsestring(String xmlstring)
+        public static XmlDocument ParseString(String xmlString)
         {
-            XmlTextReader doc = new XmlTextReader(new StringReader(xmlstring));
+            XmlTextReader doc = new XmlTextReader(new StringReader(xmlString));
             doc.Namespaces=true;
             doc.XmlResolver = null;
             XmlDocument res = new XmlDocument();

@@ -41,37 +41,37 @@ namespace com.brirenix.idm.sts.library.impl
 
         private const string NAMESPACE_STS_IDM_BRIRENIX = "http://sts.idm.brirenix.com/schema/";
         private const string NAMESPACE_OASIS_WSS_SECURITY_SECEXT = "http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-secext-1.0.xsd";
-        private const string ENCODING_TYPE_VALUE = "http://idm.brirenix.com/sts/token";//$NON-NLS-2$
-        private const string TYPE_NAME_VALUE = "http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-username-token-profile-1.0#PasswordText";//$NON-NLS-2$
+        private const string ENCODING_TYPE_VALUE = "http://idm.brirenix.com/sts/token";
+        private const string TYPE_NAME_VALUE = "http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-username-token-profile-1.0#PasswordText";
 
         /// <summary>
         /// Requests and fault details share this namespace; HandleFault looks for the "code"
         /// element in it.
         /// </summary>
-        public const string NAMESPACE_IDM_SOAP = NAMESPACE_STS_IDM_BRIRENIX;//$NON-NLS-1$
+        public const string NAMESPACE_IDM_SOAP = NAMESPACE_STS_IDM_BRIRENIX;
 
         //error codes of the sts
-        private const string STS_ERRORCODE_PERMISSION_DENIED = "F001";//$NON-NLS-1$
-        private const string STS_ERRORCODE_PREAUTH_FAILED = "F002";//$NON-NLS-1$
-        private const string STS_ERRORCODE_INTERNAL_ERROR = "F003";//$NON-NLS-1$
-        private const string STS_ERRORCODE_WRONG_SERVICEID = "F004";//$NON-NLS-1$
-        private const string STS_ERRORCODE_INVALID_SAM_SESSION = "F005";//$NON-NLS-1$
-        private const string STS_ERRORCODE_INSUFFICIENT_AUTHENTICATION_SAM_SESSION = "F006";//$NON-NLS-1$
-        private const string STS_ERRORCODE_UNKNOWN_USER_DOMAIN = "F007";//$NON-NLS-1$
-        private const string STS_ERRORCODE_UNKNOWN_USER_ID = "F008";//$NON-NLS-1$
-        private const string STS_ERRORCODE_UNKNOWN_PROFILE_ID = "F009";//$NON-NLS-1$
+        private const string STS_ERRORCODE_PERMISSION_DENIED = "F001";
+        private const string STS_ERRORCODE_PREAUTH_FAILED = "F002";
+        private const string STS_ERRORCODE_INTERNAL_ERROR = "F003";
+        private const string STS_ERRORCODE_WRONG_SERVICEID = "F004";
+        private const string STS_ERRORCODE_INVALID_SAM_SESSION = "F005";
+        private const string STS_ERRORCODE_INSUFFICIENT_AUTHENTICATION_SAM_SESSION = "F006";
+        private const string STS_ERRORCODE_UNKNOWN_USER_DOMAIN = "F007";
+        private const string STS_ERRORCODE_UNKNOWN_USER_ID = "F008";
+        private const string STS_ERRORCODE_UNKNOWN_PROFILE_ID = "F009";
 
         //error codes of the wss
-        public const string WSSE_FAILED_AUTHENTICATION = "FailedAuthentication";//$NON-NLS-1$
-        public const string WSSE_UNSUPPORTED_SECURITY_TOKEN = "UnsupportedSecurityToken";//$NON-NLS-1$
-        public const string WSSE_UNSUPPORTED_ALGORITHM = "UnsupportedAlgorithm";//$NON-NLS-1$
-        public const string WSSE_INVALID_SECURITY = "InvalidSecurity";//$NON-NLS-1$
-        public const string WSSE_INVALID_SECURITY_TOKEN = "InvalidSecurityToken";//$NON-NLS-1$
-        public const string WSSE_FAILED_CHECK = "FailedCheck";//$NON-NLS-1$
-        public const string WSSE_MESSAGE_EXPIRED = "MessageExpired";//$NON-NLS-1$
+        public const string WSSE_FAILED_AUTHENTICATION = "FailedAuthentication";
+        public const string WSSE_UNSUPPORTED_SECURITY_TOKEN = "UnsupportedSecurityToken";
+        public const string WSSE_UNSUPPORTED_ALGORITHM = "UnsupportedAlgorithm";
+        public const string WSSE_INVALID_SECURITY = "InvalidSecurity";
+        public const string WSSE_INVALID_SECURITY_TOKEN = "InvalidSecurityToken";
+        public const string WSSE_FAILED_CHECK = "FailedCheck";
+        public const string WSSE_MESSAGE_EXPIRED = "MessageExpired";
 
         //deprecated error codes
-        public const string STS_ERRORCODE_INVALID_DOMAIN = "B018";//$NON-NLS-1$
+        public const string STS_ERRORCODE_INVALID_DOMAIN = "B018";
 
         SecurityTokenServiceImpl serviceImpl;
         SecurityTokenWebService webservice;
@@ -134,7 +134,7 @@ namespace com.brirenix.idm.sts.library.impl
             }
             // responses is non-null here: HandleFault always throws, so a SOAP fault never reaches
             // this line.
-            SecurityToken[] securityTokens = this.extractSecurityTokens(responses);
+            SecurityToken[] securityTokens = this.ExtractSecurityTokens(responses);
             return securityTokens;
         }
 
@@ -190,7 +190,7 @@ namespace com.brirenix.idm.sts.library.impl
             {
                 webservice.RequestSoapContext.Security.Tokens.Clear();
             }
-            SecurityToken[] securityTokens = extractSecurityTokens(responses);
+            SecurityToken[] securityTokens = ExtractSecurityTokens(responses);
 
             return securityTokens;
         }
@@ -233,7 +233,7 @@ namespace com.brirenix.idm.sts.library.impl
             {
                 webservice.RequestSoapContext.Security.Tokens.Clear();
             }
-            SecurityToken[] securityTokens = extractSecurityTokens(responses);
+            SecurityToken[] securityTokens = ExtractSecurityTokens(responses);
             return securityTokens;
         }
 
@@ -273,7 +273,7 @@ namespace com.brirenix.idm.sts.library.impl
             {
                 webservice.RequestSoapContext.Security.Tokens.Clear();
             }
-            SecurityToken[] securityTokens = extractSecurityTokens(responses);
+            SecurityToken[] securityTokens = ExtractSecurityTokens(responses);
             return securityTokens;
         }
 
@@ -411,15 +411,15 @@ namespace com.brirenix.idm.sts.library.impl
             XmlNode detail = e.Detail;
 
             StringBuilder messageStringBuilder = new StringBuilder();
-            messageStringBuilder.Append("SOAP fault contains: " +//$NON-NLS-1$
-                    "Fault code = " + faultCode.ToString() +//$NON-NLS-1$
-                    ", Local name = " + faultCode.Name +//$NON-NLS-1$
-                    " bound to " + faultCode.Namespace +//$NON-NLS-1$
-                    ", Fault string = " + faultString);//$NON-NLS-1$
+            messageStringBuilder.Append("SOAP fault contains: " +
+                    "Fault code = " + faultCode.ToString() +
+                    ", Local name = " + faultCode.Name +
+                    " bound to " + faultCode.Namespace +
+                    ", Fault string = " + faultString);
 
             if (detail != null)
             {
-                messageStringBuilder.Append(", Detail: [");//$NON-NLS-1$
+                messageStringBuilder.Append(", Detail: [");
                 IEnumerator enumerator = detail.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
@@ -429,10 +429,10 @@ namespace com.brirenix.idm.sts.library.impl
                         XmlNode receivedNode = (XmlNode)o;
                         // Every child node of the detail is logged as name=text, so whatever the
                         // server puts there ends up in the log and the exception message.
-                        messageStringBuilder.Append(receivedNode.Name + "=" + receivedNode.InnerText + ",");//$NON-NLS-1$//$NON-NLS-2$//$NON-NLS-3$
+                        messageStringBuilder.Append(receivedNode.Name + "=" + receivedNode.InnerText + ",");//$NON-NLS-1$//$NON-NLS-2$
                     }
                 }
-                messageStringBuilder.Append("]");//$NON-NLS-1$
+                messageStringBuilder.Append("]");
             }
 
             if (faultActor != null)
@@ -550,7 +550,7 @@ namespace com.brirenix.idm.sts.library.impl
             throw new STSRuntimeException(stsFaultCode, messageString);
         }
 
-        private SecurityToken[] extractSecurityTokens(SecurityTokenResponse[] rs)
+        private SecurityToken[] ExtractSecurityTokens(SecurityTokenResponse[] rs)
         {
 
             // Output keeps the order of the responses, one token per response.
@@ -560,7 +560,7 @@ namespace com.brirenix.idm.sts.library.impl
             {
                 SecurityTokenResponse response = rs[i];
                 token = serviceImpl.DeserializeTokenNoValidation(response.tokenData, TranslateToString(response.tokenFormat), TranslateToString(response.tokenEncoding, response.tokenEncodingSpecified));
-                checkTimeDifference(token);
+                CheckTimeDifference(token);
                 tokens[i] = token;
 
             }
@@ -573,9 +573,9 @@ namespace com.brirenix.idm.sts.library.impl
         /// NotBefore 10:00:00.000, local 10:00:02.500 gives 2500 ms, logged when the configured
         /// maximum is 2000.
         /// </summary>
-        private void checkTimeDifference(SecurityToken token)
+        private void CheckTimeDifference(SecurityToken token)
         {
-            String me = "checkTimeDifference() : ";
+            String me = "CheckTimeDifference() : ";
             DateTime samlTime = token.GetNotBefore();
             DateTime localTime = DateTime.Now;
             long maxdif = serviceConfig.GetMaxTokenServiceTimeDifference();

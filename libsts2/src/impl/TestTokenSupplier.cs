@@ -216,7 +216,7 @@ namespace com.brirenix.idm.sts.library.impl
 			}
 			else
 			{
-				SamSessionClient samClient = new SamSessionClient(getSamEndpointUrl(), serviceConfig.GetSAMAppId(), serviceConfig.GetSAMAppSecret());
+				SamSessionClient samClient = new SamSessionClient(GetSamEndpointUrl(), serviceConfig.GetSAMAppId(), serviceConfig.GetSAMAppSecret());
 				SamSessionClient.SessionInformationResponse sessionInformation = samClient.sessionInformation(ssid);
 				// The user ID is rebuilt as local part @ domain, the same form used for the token
 				// keys.
@@ -225,7 +225,7 @@ namespace com.brirenix.idm.sts.library.impl
 			return userId;
 		}
 		
-		private System.String getSamEndpointUrl()
+		private System.String GetSamEndpointUrl()
 		{
 			System.String logPrefix = "getSamUrl() : ";
 			System.String epa = serviceConfig.GetSAMEndpointAddress();

@@ -33,7 +33,7 @@ namespace com.brirenix.idm.sts.library.impl
 
         /// <summary>
         /// Returns only the alia and domt outputs; all other session fields are discarded. A SOAP
-        /// fault never returns here, because handleSamFault always throws. Exceptions other than
+        /// fault never returns here, because HandleSamFault always throws. Exceptions other than
         /// SoapException are not caught and propagate unchanged.
         /// </summary>
         public SessionInformationResponse sessionInformation(String ssid)
@@ -95,7 +95,7 @@ namespace com.brirenix.idm.sts.library.impl
             }
             catch (System.Web.Services.Protocols.SoapException e)
             {
-                handleSamFault(e);
+                HandleSamFault(e);
             }
             return response;
         }
@@ -105,10 +105,10 @@ namespace com.brirenix.idm.sts.library.impl
         /// maps to InvalidSessionFailure. Every other fault, including one without detail, becomes
         /// an STSRuntimeException carrying the internal error code and the formatted fault text.
         /// </summary>
-        private void handleSamFault(System.Web.Services.Protocols.SoapException e)
+        private void HandleSamFault(System.Web.Services.Protocols.SoapException e)
         {
             String methodname = "handleSoapFault() : ";
-            String message = "SAM returned: " + createLogMessageForFault(e);
+            String message = "SAM returned: " + CreateLogMessageForFault(e);
             String returncode = null;
 
             // Detail may be absent or not an element. In that case returncode stays null and the
@@ -144,7 +144,7 @@ namespace com.brirenix.idm.sts.library.impl
         /// [&lt;detail&gt;...&lt;/detail&gt;], Fault actor = ...". The Detail and actor parts
         /// appear only when present.
         /// </summary>
-        private String createLogMessageForFault(System.Web.Services.Protocols.SoapException e)
+        private String CreateLogMessageForFault(System.Web.Services.Protocols.SoapException e)
         {
             StringBuilder logEntry = new StringBuilder();
             logEntry.Append("SOAP fault - Fault code: ").Append(e.Code)

@@ -7,11 +7,6 @@ using System.Text;
 using System.Xml;
 using System.Security.Cryptography.X509Certificates;
 using System.IO;
-
-
-using o = System.Object;
-
-using base64 = System.Convert;
 using com.brirenix.idm.sts.library.util;
 
 namespace com.brirenix.idm.sts.library.impl
@@ -122,7 +117,7 @@ namespace com.brirenix.idm.sts.library.impl
 
         private const int KEY_LENGTH_AES_128 = 128;
 
-        private const int KEY_LENGHT_AES_256 = 256;
+        private const int KEY_LENGTH_AES_256 = 256;
 
         /* IDMCore-Attribut Namensformen für Name-Attribute von <AttributeStatement> */
 
@@ -134,7 +129,7 @@ namespace com.brirenix.idm.sts.library.impl
 
         public static int TOKEN_TYPE_LENGTH = TOKEN_TYPE.Length;
 
-        private static com.brirenix.idm.sts.library.util.Logger logger = com.brirenix.idm.sts.library.util.Logger.GetInstance();
+        private static Logger logger = Logger.GetInstance();
 
         /* <AuthnStatement@AuthnInstant> als DateTime*/
         private DateTime authnInstant;
@@ -159,7 +154,7 @@ namespace com.brirenix.idm.sts.library.impl
                 // check if base64 encoding can be detected
                 try
                 {
-                    byte[] content = base64.FromBase64String(tokenText);
+                    byte[] content = Convert.FromBase64String(tokenText);
                     tokenText = new UTF8Encoding().GetString(content);
                     tokenEncoding = "text/xml";
                 }
@@ -171,7 +166,7 @@ namespace com.brirenix.idm.sts.library.impl
             // BASE64 decode if necessary
             if (tokenEncoding.Equals("text/base64"))
             {
-                byte[] content = base64.FromBase64String(tokenText);
+                byte[] content = Convert.FromBase64String(tokenText);
                 tokenText = new UTF8Encoding().GetString(content);
             }
             try
@@ -186,7 +181,7 @@ namespace com.brirenix.idm.sts.library.impl
             }
             catch (Exception exp)
             {
-                TranslateParseExption(exp, METHOD);
+                TranslateParseException(exp, METHOD);
             }
             logger.Append(METHOD + "End", LogLevel.INFO);
         }
@@ -203,12 +198,12 @@ namespace com.brirenix.idm.sts.library.impl
             }
             catch (Exception exp)
             {
-                TranslateParseExption(exp, METHOD);
+                TranslateParseException(exp, METHOD);
             }
             logger.Append(METHOD + "End", LogLevel.INFO);
         }
 
-	    private void TranslateParseExption(Exception exp, string method)
+	    private void TranslateParseException(Exception exp, string method)
         {
             if (exp is FormatException)
             {
@@ -423,7 +418,7 @@ namespace com.brirenix.idm.sts.library.impl
             }
             else if (keyEncryptionKey.EncryptionMethod.KeyAlgorithm == AES256)
             {
-                keyLength = KEY_LENGHT_AES_256;
+                keyLength = KEY_LENGTH_AES_256;
             }
 
             var password2 = new byte[keyLength / 8];
@@ -449,10 +444,10 @@ namespace com.brirenix.idm.sts.library.impl
 
 		    /* TokenId aus dem Token lesen und als Objekt ablegen*/
 		    TokenId = tokenElement.GetAttribute(ATTRIBUTENAME_ASSERTION_TOKENID);
-		    TokenId = CheckstringValue(GetID(), ATTRIBUTENAME_ASSERTION_TOKENID);
+		    TokenId = CheckStringValue(GetID(), ATTRIBUTENAME_ASSERTION_TOKENID);
 		    /* Issuer aus dem Token lesen und als Objekt ablegen*/
 		    Issuer = W3cDomHelpers.GetSingleChildElementText(tokenElement, ELEMENTNAME_ISSUER, NAMESPACE_SAML);
-		    Issuer = CheckstringValue(GetIssuer(), ELEMENTNAME_ISSUER);
+		    Issuer = CheckStringValue(GetIssuer(), ELEMENTNAME_ISSUER);
 		    
             /* IssueInstant aus dem Token lesen und als Objekt ablegen*/
 		    var issueInstant = tokenElement.GetAttribute(ATTRIBUTENAME_ASSERTION_ISSUEINSTANT);
@@ -488,7 +483,7 @@ namespace com.brirenix.idm.sts.library.impl
 					XmlElement xmlElementAuthnContext = W3cDomHelpers.GetSingleChildElement(xmlElementAuthnStmt, ELEMENTNAME_AUTHNCONTEXT, NAMESPACE_SAML);
 					/* AuthnContextClassRef aus dem Token lesen und als Objekt ablegen*/
 					String authnContextText = W3cDomHelpers.GetSingleChildElementText(xmlElementAuthnContext, ELEMENTNAME_AUTHNCONTEXTCLASSREF, NAMESPACE_SAML);
-					authnContextText = CheckstringValue(authnContextText, ELEMENTNAME_AUTHNCONTEXTCLASSREF);
+					authnContextText = CheckStringValue(authnContextText, ELEMENTNAME_AUTHNCONTEXTCLASSREF);
 					authnMethodRef.Add(authnContextText);
 				}
 		    }
@@ -508,7 +503,7 @@ namespace com.brirenix.idm.sts.library.impl
 		    /* Audience <AudienceRestriction> aus dem Token lesen und als Objekt ablegen*/
 		    XmlElement xmlElementAudienceRestric = W3cDomHelpers.GetSingleChildElement(xmlElementConditions, ELEMENTNAME_AUDIENCERESTRICTION, NAMESPACE_SAML);
 		    Audience = W3cDomHelpers.GetSingleChildElementText(xmlElementAudienceRestric, ELEMENTNAME_AUDIENCE, NAMESPACE_SAML);
-		    Audience = CheckstringValue(GetAudience(), ELEMENTNAME_AUDIENCE);
+		    Audience = CheckStringValue(GetAudience(), ELEMENTNAME_AUDIENCE);
     		
 		    /* NotBefore aus dem Token lesen und als Objekt ablegen*/
 		    String notBeforeString = xmlElementConditions.GetAttribute(ATTRIBUTENAME_CONDITIONS_NOTBEFORE);
@@ -539,7 +534,7 @@ namespace com.brirenix.idm.sts.library.impl
 
 		    /* Confirmation-Methode aus dem Token lesen und als Objekt ablegen*/
 		    String confirmationMethod = xmlElementSubjectConfirmation.GetAttribute(ATTRIBUTENAME_SUBJECTCONFIRMATION_METHOD);
-		    confirmationMethod = CheckstringValue(confirmationMethod, ELEMENTNAME_SUBJECTCONFIRMATION);
+		    confirmationMethod = CheckStringValue(confirmationMethod, ELEMENTNAME_SUBJECTCONFIRMATION);
 		    subject.Confirmation = confirmationMethod;
     		
 		    /* <NameId> */
@@ -554,17 +549,17 @@ namespace com.brirenix.idm.sts.library.impl
 
 		    /* NameId-Format aus dem Token lesen und als Objekt ablegen*/
 		    String nameIdFormat = nodeElementNameId.GetAttribute(ATTRIBUTENAME_NAMEID_FORMAT);
-		    nameIdFormat = CheckstringValue(nameIdFormat, "Subject.NameID.Format");
+		    nameIdFormat = CheckStringValue(nameIdFormat, "Subject.NameID.Format");
 		    subject.Format = nameIdFormat;
     		
 		    /* Name im <NameId>-Element lesen und als Objekt ablegen*/
 		    String subjectName = nodeElementNameId.InnerText;
-		    subjectName = CheckstringValue(subjectName, "Subject.NameID.Name");
+		    subjectName = CheckStringValue(subjectName, "Subject.NameID.Name");
 		    subject.Name = subjectName;
     		
 		    /* Realm aus dem Token lesen und als Objekt ablegen*/
 		    String nameIdRealm = nodeElementNameId.GetAttribute(ATTRIBUTENAME_NAMEID_NAMEQUALIFIER);
-		    nameIdRealm = CheckstringValue(nameIdRealm, "Subject.NameID.NameQualifier");
+		    nameIdRealm = CheckStringValue(nameIdRealm, "Subject.NameID.NameQualifier");
 		    subject.Realm = nameIdRealm;
 		    
 		    /* Subject als Objekt ablegen*/
@@ -614,11 +609,11 @@ namespace com.brirenix.idm.sts.library.impl
 
 		    /* Name aus dem Token lesen und als Objekt ablegen*/
 		    string name = xmlAttribElement.GetAttribute(ATTRIBUTENAME_ATTRIBUTE_NAME);
-		    name = CheckstringValue(name, "Attribute.Name");
+		    name = CheckStringValue(name, "Attribute.Name");
     		
 		    /* <AttributeValue> aus dem Token lesen und als Objekt ablegen*/
 		    string attribValueText = W3cDomHelpers.GetSingleChildElementText(xmlAttribElement, ELEMENTNAME_ATTRIBUTEVALUE, NAMESPACE_SAML);
-		    attribValueText = CheckstringValue(attribValueText, ELEMENTNAME_ATTRIBUTEVALUE);
+		    attribValueText = CheckStringValue(attribValueText, ELEMENTNAME_ATTRIBUTEVALUE);
 
 		    bool instanceDeclaration = IsAttributeWithInstanceDeclaration(xmlAttribElement);
 		    if(instanceDeclaration)
@@ -684,7 +679,7 @@ namespace com.brirenix.idm.sts.library.impl
 		    AuthDecisionImpl authDecision = new AuthDecisionImpl();
 		    authDecision.AuthnInstant = authnInstant;
 		    authDecision.Feature = name;
-		    authDecision.Decision = Decisionstring2Boolean(value);
+		    authDecision.Decision = DecisionString2Boolean(value);
 		    authDecisionsByName.Put(name, authDecision);
 	    }
 
@@ -693,7 +688,7 @@ namespace com.brirenix.idm.sts.library.impl
 		    string instanceId = instance.GetINID();
 		    InstanceAuthDecisionImpl decision = new InstanceAuthDecisionImpl(instance);
 		    decision.Feature = name;
-		    decision.Decision = Decisionstring2Boolean(value);
+		    decision.Decision = DecisionString2Boolean(value);
 		    decision.AuthnInstant = authnInstant;
 
             BetterDictionary<string, InstanceAuthDecision> decisionsForInstance;
@@ -756,8 +751,8 @@ namespace com.brirenix.idm.sts.library.impl
 	    }
 
 	    private Instance RegisterInstance(string inid, string instType) {
-		    string checkedInid = CheckstringValue(inid, "INID");
-		    string checkedInstType = CheckstringValue(instType, ATTRIBUTENAME_ATTRIBUTE_INSTANCETYPE);
+		    string checkedInid = CheckStringValue(inid, "INID");
+		    string checkedInstType = CheckStringValue(instType, ATTRIBUTENAME_ATTRIBUTE_INSTANCETYPE);
 		    if (instances.ContainsKey(checkedInid))
 		    {
 			    return instances[checkedInid];
@@ -768,21 +763,21 @@ namespace com.brirenix.idm.sts.library.impl
 	    }
 
 	    /// <summary> method which transform authdecisionenum of soap to boolean</summary>
-	    private bool Decisionstring2Boolean(string decisionstring) {
+	    private bool DecisionString2Boolean(string decisionString) {
 		    String METHOD = "authDecisionEnum2Boolean() : ";
 
 		    bool decision;
-		    if (DECISION_PERMIT.Equals(decisionstring))
+		    if (DECISION_PERMIT.Equals(decisionString))
 		    {
 			    decision = true;
 		    }
-		    else if (DECISION_DENY.Equals(decisionstring))
+		    else if (DECISION_DENY.Equals(decisionString))
 		    {
 			    decision = false;
 		    }
 		    else
 		    {
-			    string errorMessage = "invalid authorization decision: " + decisionstring;
+			    string errorMessage = "invalid authorization decision: " + decisionString;
                 logger.Append(METHOD + errorMessage, LogLevel.ERROR);
 			    throw new InvalidTokenException(ErrorCode.NOT_VALID_TOKEN, errorMessage);
 		    }
@@ -802,7 +797,7 @@ namespace com.brirenix.idm.sts.library.impl
 		    }
 	    }
 
-        private string CheckstringValue(string value, string fieldName)
+        private string CheckStringValue(string value, string fieldName)
 	    {
 		    ThrowInvalidTokenExceptionIfNull(value, fieldName);
 		    return value.Trim();
@@ -902,7 +897,7 @@ namespace com.brirenix.idm.sts.library.impl
 		    }
 		    catch (CryptographicException e)
 		    {
-			    com.brirenix.idm.sts.library.util.Logger.GetInstance().Append("Exception while validating the signature: " 
+			    Logger.GetInstance().Append("Exception while validating the signature: " 
 					    + e.GetType().Name + " " + e.Message, e.StackTrace, LogLevel.ERROR);
 			    throw new InvalidSignatureException();
 		    }
@@ -1061,7 +1056,7 @@ namespace com.brirenix.idm.sts.library.impl
 		    logger.Append(METHOD + "Start", LogLevel.INFO);
 		    
             byte[] content = W3cDomHelpers.ToByteArray(originalDomElement);
-		    string tokenText = base64.ToBase64String(content);
+		    string tokenText = Convert.ToBase64String(content);
 		    
             logger.Append(METHOD + "End", LogLevel.INFO);
 		    return tokenText;
