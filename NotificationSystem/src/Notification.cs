@@ -73,7 +73,7 @@ namespace NotificationSystem
         {
             // At -2 this ranks ahead of every -1 notification and every push notification with a
             // non-negative database priority.
-            QueuePrio = -2;
+            QueuePrio = (long)PriorityQueueValues.OnlineSystemNotif;
         }
     }
 
@@ -97,7 +97,7 @@ namespace NotificationSystem
         {
             // The delete threshold is always one below the queue priority, here -2, which keeps
             // the documented order DeletePrioThreshold < QueuePrio.
-            QueuePrio = -1;
+            QueuePrio = (long)PriorityQueueValues.OtherSystemNotif;
             // The same prio minus one rule is repeated in every -1 class below, so changing
             // QueuePrio here moves the threshold along with it.
             DeletePrioThreshold = QueuePrio - 1;
@@ -124,7 +124,7 @@ namespace NotificationSystem
         {
             // Same ranking as the hotspot-with-credentials notice, so queue order between the two
             // is not decided by priority.
-            QueuePrio = -1;
+            QueuePrio = (long)PriorityQueueValues.OtherSystemNotif;
             DeletePrioThreshold = QueuePrio - 1;
         }
     }
@@ -143,7 +143,7 @@ namespace NotificationSystem
         {
             // Priority -1 with a delete threshold of -2, the same pattern as the other service
             // notices.
-            QueuePrio = -1;
+            QueuePrio = (long)PriorityQueueValues.OtherSystemNotif;
             DeletePrioThreshold = QueuePrio - 1;
         }
     }
@@ -167,7 +167,7 @@ namespace NotificationSystem
         {
             // Priority -1 with a delete threshold of -2, the same pattern as the other service
             // notices.
-            QueuePrio = -1;
+            QueuePrio = (long)PriorityQueueValues.OtherSystemNotif;
             DeletePrioThreshold = QueuePrio - 1;
         }
     }
@@ -187,7 +187,7 @@ namespace NotificationSystem
         {
             // Priority -1 with a delete threshold of -2, the same pattern as the other service
             // notices.
-            QueuePrio = -1;
+            QueuePrio = (long)PriorityQueueValues.OtherSystemNotif;
             DeletePrioThreshold = QueuePrio - 1;
         }
     }
@@ -215,7 +215,7 @@ namespace NotificationSystem
         {
             // Priority -1 with a delete threshold of -2, the same pattern as the other service
             // notices.
-            QueuePrio = -1;
+            QueuePrio = (long)PriorityQueueValues.OtherSystemNotif;
             DeletePrioThreshold = QueuePrio - 1;
         }
     }
@@ -240,7 +240,7 @@ namespace NotificationSystem
         {
             // Priority -1 with a delete threshold of -2, the same pattern as the other service
             // notices.
-            QueuePrio = -1;
+            QueuePrio = (long)PriorityQueueValues.OtherSystemNotif;
             DeletePrioThreshold = QueuePrio - 1;
         }
     }

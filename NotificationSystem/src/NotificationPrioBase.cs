@@ -18,7 +18,7 @@ namespace NotificationSystem
         {
             // Every notification starts at the lowest rank; subclasses lower the value to move
             // ahead in the queue.
-            QueuePrio = Int64.MaxValue;
+            QueuePrio = (long)PriorityQueueValues.LowestPrioNotif;
             Delay = TimeSpan.Zero;
             // Ten seconds at the front of the queue unless a subclass overrides it, as push
             // notifications do with TimeSpan.MaxValue.
